@@ -1,0 +1,76 @@
+using UnityEngine;
+using System.Collections;
+using SylaRiaFramework;
+
+public class ExplainManager : SMonoBehaviour<ExplainManager>
+{
+	public bool[] isExplained;
+	GameObject obj;
+	public int MaxExplain = 30;
+	public bool isLoaded;
+
+	void Start ()
+	{
+		DontDestroyOnLoad (gameObject);
+		if (Application.loadedLevelName == "Main" || Application.loadedLevelName == "Start") {
+			StartCoroutine (Init ());
+		} else {
+			isLoaded = true;
+		}
+	}
+
+	IEnumerator Init ()
+	{
+		isExplained = new bool[MaxExplain];
+		for (int i = 0; i < MaxExplain; i++) {
+			if (Memorizer.HasKey ("Explained" + i)) {
+				if (Memorizer.GetString ("Explained" + i) == "true") {
+					isExplained [i] = true;
+				} else {
+					isExplained [i] = false;
+				}
+			} else {
+				Memorizer.SetString ("Explained" + i, ("false"));
+				isExplained [i] = false;
+			}
+		}
+
+		isLoaded = true;
+
+		if (isExplained [0] || User.isMyDevice) {
+			for (int i = 0; i < isExplained.Length; i++) {
+				isExplained [i] = true;
+			}
+			yield break;
+		}
+		while (Application.loadedLevelName != "Main") {
+			yield return new WaitForSeconds (0.1f);
+		}
+		Invoke ("StartTutrial", 0f);
+	}
+
+	void StartTutrial ()
+	{
+		Explain (0);
+	}
+
+	public void Explain (int expNum)
+	{
+		if (isExplained [expNum]) {
+			return;
+		}
+		isExplained [expNum] = true;
+		Memorizer.SetString ("Explained" + expNum, ("true"));
+		if (obj != null) {
+			Destroy (obj);
+		}
+		obj = Instantiate (Resources.Load ("Lib/ExplainManager/Explain" + expNum)) as GameObject; 
+		obj.name = "Explain" + expNum;
+		obj.transform.parent = transform;
+	}
+
+	public void DestroyExplain ()
+	{
+		Destroy (obj);
+	}
+}

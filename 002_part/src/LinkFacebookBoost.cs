@@ -1,0 +1,26 @@
+using UnityEngine;
+using SylaRiaFramework;
+
+public class LinkFaceBookBoost : MonoBehaviour {
+	void OnTouch(){
+        App.isPostBoost = true;
+
+        string shareText = DataManager.Instance.Rep(Server.GetBind("share_text"));
+        string shareUrl = Server.GetBind("share_url");
+
+        if(PopupInit.Instance.shareType == "screenshot") {
+            Intent.OnPostToFacebook(shareText, shareUrl, Application.persistentDataPath + "/Img/src.png");
+        } else if (PopupInit.Instance.shareType == "server") {
+            Intent.OnPostToFacebook(shareText, shareUrl, Application.persistentDataPath + "/title.png");
+        } else if (PopupInit.Instance.shareType == "achievement") {
+            string LPath = PopupInit.Instance.path.Replace(".png", "L.png");
+            Debug.Log(LPath);
+            Sprite sprite = Util.GetSprite(LPath, new Vector2(0.5f, 0.5f));
+            if (sprite != null) {
+                Intent.OnPostToFacebook(shareText, shareUrl, Application.persistentDataPath + "/Img/" + LPath);
+            } else {
+                Intent.OnPostToFacebook(shareText, shareUrl, Application.persistentDataPath + "/Img/" + PopupInit.Instance.path);
+            }
+        }
+	}
+}

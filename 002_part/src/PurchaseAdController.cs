@@ -1,0 +1,10 @@
+using UnityEngine;
+
+public class PurchaseAdController : MonoBehaviour
+{
+
+	void Start ()
+    {
+        Destroy(this.gameObject);
+	}
+}
