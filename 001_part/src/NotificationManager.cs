@@ -26,7 +26,7 @@ public class NotificationManager : SMonoBehaviour<NotificationManager> {
 	public static string msg = string.Empty;
 	public void StartPause(bool status, int[] have, 
 	                       int interval, decimal maxprod, decimal speed, decimal prod, float energy, float damage, bool isTwoParamater,
-	                       string[] enemyInfo, string[] message){
+	                       string[] enemyInfo = null, string[] message = null){
 		if (status) {
 			Debug.Log ("Device: applicationWillResignActive or onPause");
 

@@ -79,30 +79,30 @@ public class AchievementButton : MonoBehaviour
         }
         else
         {
-            GoodPlaceFramework.App.isPostBoost = true;
-            string text = SMonoBehaviour<DataManager>.Instance.Rep(GoodPlaceFramework.Server.GetBind("share_text"));
-            string url = GoodPlaceFramework.Server.GetBind("share_url");
+            SylaRiaFramework.App.isPostBoost = true;
+            string text = SMonoBehaviour<DataManager>.Instance.Rep(SylaRiaFramework.Server.GetBind("share_text"));
+            string url = SylaRiaFramework.Server.GetBind("share_url");
 
             if (PopupInit.Instance.shareType == "screenshot")
             {
-                Intent.Share(text, url, Application.persistentDataPath + "/Img/src.png", GoodPlaceFramework.Server.GetBind("facebook_url"), "line://msg/image/" + Application.persistentDataPath + "/Img/src.png");
+                Intent.Share(text, url, Application.persistentDataPath + "/Img/src.png", SylaRiaFramework.Server.GetBind("facebook_url"), "line://msg/image/" + Application.persistentDataPath + "/Img/src.png");
             }
             else if (PopupInit.Instance.shareType == "server")
             {
-                Intent.Share(text, url, Application.persistentDataPath + "/title.png", GoodPlaceFramework.Server.GetBind("facebook_url"), "line://msg/image/" + Application.persistentDataPath + "/title.png");
+                Intent.Share(text, url, Application.persistentDataPath + "/title.png", SylaRiaFramework.Server.GetBind("facebook_url"), "line://msg/image/" + Application.persistentDataPath + "/title.png");
             }
             else if (PopupInit.Instance.shareType == "achievement")
             {
                 string p = PopupInit.Instance.path.Replace(".png", "L.png");
                 Debug.Log(p);
-                Sprite spr = GoodPlaceFramework.Util.GetSprite(p, new Vector2(0.5f, 0.5f));
+                Sprite spr = SylaRiaFramework.Util.GetSprite(p, new Vector2(0.5f, 0.5f));
                 if (spr != null)
                 {
-                    Intent.Share(text, url, Application.persistentDataPath + "/Img/" + p, GoodPlaceFramework.Server.GetBind("facebook_url"), "line://msg/image/" + Application.persistentDataPath + "/Img/" + p);
+                    Intent.Share(text, url, Application.persistentDataPath + "/Img/" + p, SylaRiaFramework.Server.GetBind("facebook_url"), "line://msg/image/" + Application.persistentDataPath + "/Img/" + p);
                 }
                 else
                 {
-                    Intent.Share(text, url, Application.persistentDataPath + "/Img/" + PopupInit.Instance.path, GoodPlaceFramework.Server.GetBind("facebook_url"), "line://msg/image/" + Application.persistentDataPath + "/Img/" + PopupInit.Instance.path);
+                    Intent.Share(text, url, Application.persistentDataPath + "/Img/" + PopupInit.Instance.path, SylaRiaFramework.Server.GetBind("facebook_url"), "line://msg/image/" + Application.persistentDataPath + "/Img/" + PopupInit.Instance.path);
                 }
                 
             }

@@ -34,9 +34,9 @@ public class BoostBuy : MonoBehaviour {
         decimal.TryParse(Server.GetBind("boosttime"), out boosttime);
         decimal.TryParse(Server.GetBind("boostx"), out boostx);
         if (User.chip >= cost[id]) {
-            yield return StartCoroutine(ServerManager.instance.ServerToLocal());
+            yield return StartCoroutine(ServerManager.Instance.ServerToLocal());
             User.chip -= cost[id];
-            yield return StartCoroutine(ServerManager.instance.LocalToServer());
+            yield return StartCoroutine(ServerManager.Instance.LocalToServer());
             SM.PlaySE(7);
         } else {
             // お金がたりない場合

@@ -690,7 +690,7 @@ public class DataManager : SMonoBehaviour<DataManager>
             if (isQuitBack == "true")
             {
                 Debug.Log("アプリが落ちていたので時間差でデータを再現します");
-                yield return StartCoroutine(BackGroundManager.Instance.OnBackGroundCalc());
+                yield return StartCoroutine(BackGroundManager.Instance.OnBackGroundCalc(null, new decimal(), new decimal(), new decimal(), 0, null, false));
             }
             else
             {
@@ -1261,7 +1261,6 @@ public class DataManager : SMonoBehaviour<DataManager>
         string t2 = string.Empty;
         string t3 = string.Empty;
         string t4 = string.Empty;
-        src = src.Replace("%prod%", string.Empty + num.ToString("N0"));
         if (num > new decimal(10000))
         {
             a3 = decimal.Floor(num / new decimal(10000));
@@ -1302,6 +1301,7 @@ public class DataManager : SMonoBehaviour<DataManager>
             }
             src = src.Replace("%prod%", ret);
         }
+        src = src.Replace("%prod%", string.Empty + num.ToString("N0"));
         Debug.Log(src);
         return src;
     }
@@ -1335,6 +1335,7 @@ public class DataManager : SMonoBehaviour<DataManager>
         this.energy = DEFAULT_ENERGY;
         tensei++;
         isDead = true;
+        SMonoBehaviour<PopupInit>.Instance.OnPopupUpdate(notice, string.Empty, gameObject);
         SMonoBehaviour<FilterManager>.Instance.HideIndicator();
     }
     void OnBuy()

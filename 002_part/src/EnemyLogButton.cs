@@ -79,7 +79,7 @@ public class EnemyLogButton : MonoBehaviour {
             return false;
 
         string path = "ProdScene/EnemyManager/" + key + ".png";
-        sr.sprite = GoodPlaceFramework.Util.GetSprite(path, GoodPlaceFramework.Util.center);
+        sr.sprite = SylaRiaFramework.Util.GetSprite(path, SylaRiaFramework.Util.center);
 
         if (DM.enemyDestroyLog[num] <= 0)
         {

@@ -9,6 +9,12 @@ public class ExplainManager : SMonoBehaviour<ExplainManager>
 	public int MaxExplain = 30;
 	public bool isLoaded;
 
+	public enum State
+	{
+		First = 0, GameStart = 0, ProdStart = 1, ProdExplainEnd = 5, PurchaseButtonEnd = 7, PurchaseButtonEnd2 = 8, InPutProdButton = 8,
+		SecondResult = 10, SecondStart = 11, MainEnd = 12, ThirdStart = 15, ThirdEnd = 17, PurchaseEnd = 17, InPutScreenShot = 19,
+	}
+
 	void Start ()
 	{
 		DontDestroyOnLoad (gameObject);

@@ -17,6 +17,11 @@ public class SceneCreator : SMonoBehaviour<SceneCreator>
 
     private FilterManager FM;
 
+    public enum Move
+    {
+        LeftMove = 1,
+    }
+
     /// <summary>
     /// Deactivated scene roots keyed by object name, reused by later switches to the same scene.
     /// </summary>

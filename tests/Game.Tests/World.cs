@@ -1,0 +1,43 @@
+// Test helpers: a fresh game through the host's scenes, frames until a condition holds, typed commands.
+using System;
+using System.Globalization;
+using System.IO;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+public static class World
+{
+	public static string NewSave()
+	{
+		CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
+		string dir = Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"));
+		Directory.CreateDirectory(dir);
+		return dir;
+	}
+
+	/// <summary>Starts the game on a save folder (a new one when null).</summary>
+	public static string Start(string save = null, bool serverUp = true)
+	{
+		save = save ?? NewSave();
+		Host.Start(save, serverUp);
+		return save;
+	}
+
+	public static void Until(Func<bool> condition, float seconds = 30)
+	{
+		DateTime end = DateTime.UtcNow.AddSeconds(seconds);
+		while (!condition())
+		{
+			Assert.True(DateTime.UtcNow < end, "timed out");
+			Host.Frames(1);
+		}
+	}
+
+	public static string Run(string command) { return Host.Run(command); }
+
+	public static string Dialog { get { return DialogManager.Instance != null && DialogManager.Instance.IsOpen ? DialogManager.Instance.OpenTitle : null; } }
+
+	public static string Text(string path) { return GameObject.Find(path).GetComponent<TextMesh>().text; }
+}
