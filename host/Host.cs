@@ -21,6 +21,8 @@ public static class Host
 		Engine.Reset();
 		Directory.CreateDirectory(saveDir);
 		Application.persistentDataPath = saveDir;
+		// The title image that shares send; there is no art, so it is a blank picture.
+		if (!File.Exists(Path.Combine(saveDir, "title.png"))) Application.CaptureScreenshot("title.png");
 		if (Server == null)
 		{
 			Server = new GameServer(Path.Combine(AppContext.BaseDirectory, "Data"));

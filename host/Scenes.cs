@@ -11,9 +11,9 @@ public static class Scenes
 		Engine.Scene("Story", BuildStory);
 		RegisterCommonScene();
 		RegisterExplains();
-		//TMP ProdScenePrefabs.Register();
-		//TMP PurchaseScenePrefabs.Register();
-		//TMP StatusScenePrefabs.Register();
+		ProdScenePrefabs.Register();
+		PurchaseScenePrefabs.Register();
+		StatusScenePrefabs.Register();
 	}
 
 	static void BuildStart()
@@ -27,7 +27,7 @@ public static class Scenes
 		Build.Add<SoundManager>(Build.Node(null, "SoundManager"), s =>
 		{
 			s.bgm = new[] { new AudioClip { name = "bgm0" } };
-			s.se = new AudioClip[7];
+			s.se = new AudioClip[8];
 			for (int i = 0; i < s.se.Length; i++) s.se[i] = new AudioClip { name = "se" + i };
 		});
 		BuildStoryManager();

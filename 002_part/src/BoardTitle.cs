@@ -41,7 +41,7 @@ public class ShareButton : MonoBehaviour
 			"シェアする",
 			"SNSにシェアする",
 			string.Empty,
-			"ok"
+			"server"
 		};
 		string path = "PurchaseScene/Share/Share/TwitterIcon.png";
 		

@@ -690,6 +690,7 @@ public class DataManager : SMonoBehaviour<DataManager>
             if (isQuitBack == "true")
             {
                 Debug.Log("アプリが落ちていたので時間差でデータを再現します");
+                while (BackGroundManager.Instance == null) yield return new WaitForSeconds(0.1f);
                 yield return StartCoroutine(BackGroundManager.Instance.OnBackGroundCalc(null, new decimal(), new decimal(), new decimal(), 0, null, false));
             }
             else

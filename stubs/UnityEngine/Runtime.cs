@@ -83,10 +83,12 @@ namespace UnityEngine
 		public static void LoadLevel(string name) { Engine.RequestLevel(name); }
 		public static void OpenURL(string url) { Console.WriteLine("[OpenURL] " + url); }
 
-		/// <summary>No renderer: writes a blank 1x1 PNG under persistentDataPath.</summary>
+		/// <summary>No renderer: writes a blank 1x1 PNG at filename under persistentDataPath.</summary>
 		public static void CaptureScreenshot(string filename)
 		{
-			File.WriteAllBytes(Path.Combine(persistentDataPath, filename), Convert.FromBase64String(
+			string file = persistentDataPath + "/" + filename.TrimStart('/');
+			Directory.CreateDirectory(Path.GetDirectoryName(file));
+			File.WriteAllBytes(file, Convert.FromBase64String(
 				"iVBORw0KGgoAAAANSUhEUgAAAAEAAAABCAYAAAAfFcSJAAAADUlEQVR4nGP4//8/AwAI/AL+hc2rNAAAAABJRU5ErkJggg=="));
 		}
 	}

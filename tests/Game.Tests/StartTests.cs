@@ -14,7 +14,7 @@ public class StartTests
 		World.Until(() => World.Dialog != null);
 		Assert.Equal("Main", Application.loadedLevelName);
 		Assert.NotNull(GameObject.Find("ProdScene"));
-		Assert.StartsWith("BONSAI力", World.Text("CommonScene/ScoreBoard/ProdText"));
+		World.Until(() => World.Text("CommonScene/ScoreBoard/ProdText").StartsWith("BONSAI力"));
 		Assert.Equal(DataManager.Instance.tableSomething["Explain0"][1], World.Dialog);
 		World.Run("ok");
 		DataManager.Instance.Prod = 42;
