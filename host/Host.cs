@@ -19,6 +19,7 @@ public static class Host
 	public static void Start(string saveDir, bool serverUp = true)
 	{
 		Engine.Reset();
+		paused = false;
 		Directory.CreateDirectory(saveDir);
 		Application.persistentDataPath = saveDir;
 		// The title image that shares send; there is no art, so it is a blank picture.
@@ -34,12 +35,15 @@ public static class Host
 		Engine.LoadLevel("Start");
 	}
 
+	/// <summary>While the app is paused (in the background) no frames run; time only passes.</summary>
+	static bool paused;
+
 	public static void Frames(int n)
 	{
 		for (int i = 0; i < n; i++)
 		{
 			DateTime next = DateTime.UtcNow.AddSeconds(FrameTime);
-			Engine.Frame(FrameTime);
+			if (!paused) Engine.Frame(FrameTime);
 			if (RealTime && next > DateTime.UtcNow) Thread.Sleep(next - DateTime.UtcNow);
 		}
 	}
@@ -66,8 +70,8 @@ public static class Host
 				DialogManager.Instance.Answer();
 				Frames(1);
 				return string.Empty;
-			case "pause": Engine.Pause(true); Frames(1); return string.Empty;
-			case "resume": Engine.Pause(false); Frames(1); return string.Empty;
+			case "pause": Engine.Pause(true); paused = true; return string.Empty;
+			case "resume": paused = false; Engine.Pause(false); Frames(1); return string.Empty;
 			case "wait": Wait(float.Parse(arg)); return string.Empty;
 			case "show": return Show();
 			case "quit": Engine.Quit(); return string.Empty;

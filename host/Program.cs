@@ -25,7 +25,8 @@ public static class Program
 			if (lines.TryTake(out string command))
 			{
 				Console.WriteLine("> " + command);
-				Console.Write(Host.Run(command));
+				string output = Host.Run(command);
+				if (output.Length > 0) Console.WriteLine(output.TrimEnd('\n'));
 				if (command.Trim() == "quit") break;
 			}
 			else if (lines.IsCompleted) { Host.Run("quit"); break; }

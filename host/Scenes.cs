@@ -193,20 +193,28 @@ public static class Scenes
 			{ 0, 1, 1 }, { 1, 0, 0 }, { 2, 3, 1 }, { 3, 0, 0 }, { 4, 0, 0 }, { 5, 6, 1 }, { 6, 7, 1 }, { 7, 0, 0 }, { 8, 0, 0 }, { 9, 0, 0 },
 			{ 10, 11, 1 }, { 11, 0, 0 }, { 12, 13, 1 }, { 13, 14, 1 }, { 14, 15, 1 }, { 15, 0, 0 }, { 16, 0, 0 }, { 17, 19, 1 }, { 19, 0, 1 },
 		};
+		// Where each pointer bobs (x, lowest y): just above or below its target (TouchProd, the first
+		// producer, the popup's bt_buy, PurchaseButton, WeaponAA, ProdButton, AutoProd0UP1).
+		var at = new System.Collections.Generic.Dictionary<int, float[]> {
+			{ 1, new float[] { 320, 430 } }, { 3, new float[] { 320, 640 } }, { 4, new float[] { 200, 660 } },
+			{ 7, new float[] { 320, 980 } }, { 8, new float[] { 90, 330 } }, { 9, new float[] { 200, 660 } },
+			{ 11, new float[] { 107, 980 } }, { 15, new float[] { 250, 435 } }, { 16, new float[] { 200, 660 } },
+		};
 		for (int i = 0; i < steps.GetLength(0); i++)
 		{
 			int n = steps[i, 0], next = steps[i, 1];
 			bool dialog = steps[i, 2] == 1;
+			float x = at.ContainsKey(n) ? at[n][0] : 320, y = at.ContainsKey(n) ? at[n][1] : 600;
 			Engine.Prefab("Lib/ExplainManager/Explain" + n, root =>
 			{
-				Place(root, 320, 600, -95);
+				Place(root, x, y, -95);
 				Build.Add<Explain>(root, e =>
 				{
 					e.num = n;
 					e.nextNum = next;
 					e.isDialog = dialog;
-					e.bottomY = 600;
-					e.topY = 640;
+					e.bottomY = y;
+					e.topY = y + 40;
 				});
 			});
 		}

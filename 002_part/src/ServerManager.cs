@@ -18,6 +18,7 @@ public class ServerManager : SMonoBehaviour<ServerManager>
 	IEnumerator FirstAccess ()
 	{
 		yield return StartCoroutine (GetNowTime ());
+		yield return StartCoroutine (ServerToLocal ());
 		isServerInited = true;
 	}
 

@@ -104,8 +104,10 @@ namespace UnityEngine
 		}
 
 		public void SendMessage(string methodName, SendMessageOptions options) { SendMessage(methodName, null, options); }
+		/// <summary>Calls the method on every script of the object; inactive objects get no messages.</summary>
 		public void SendMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
 		{
+			if (!activeInHierarchy) return;
 			bool found = false;
 			foreach (Component c in components.ToArray())
 				if (c is MonoBehaviour mb && Engine.Call(mb, methodName, value == null ? new object[0] : new[] { value })) found = true;
