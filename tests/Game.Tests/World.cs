@@ -25,6 +25,25 @@ public static class World
 		return save;
 	}
 
+	/// <summary>A save folder whose tutorial is over, with extra saved values ("key", "value", ...).</summary>
+	public static string PastTutorial(params string[] values)
+	{
+		string save = NewSave();
+		var lines = new System.Text.StringBuilder();
+		for (int i = 0; i < 30; i++) lines.Append("Explained" + i + "\ttrue\n");
+		for (int i = 0; i + 1 < values.Length; i += 2) lines.Append(values[i] + "\t" + values[i + 1] + "\n");
+		File.WriteAllText(Path.Combine(save, "Memorizer.txt"), lines.ToString());
+		return save;
+	}
+
+	/// <summary>Starts a save past the tutorial and waits for Main with ProdScene and loaded data.</summary>
+	public static void StartInMain(params string[] values)
+	{
+		Start(PastTutorial(values));
+		Until(() => GameObject.Find("ProdScene") != null && GameObject.Find("Init") == null && DataManager.Instance.isLoadedAll && ServerManager.Instance.isServerInited);
+		Host.Wait(0.5f);
+	}
+
 	public static void Until(Func<bool> condition, float seconds = 30)
 	{
 		DateTime end = DateTime.UtcNow.AddSeconds(seconds);
