@@ -127,18 +127,11 @@ public static class Host
 	static string Show()
 	{
 		var sb = new StringBuilder();
-		foreach (TextMesh tm in Texts())
+		foreach (TextMesh tm in Engine.FindAll<TextMesh>())
 			if (tm.text != string.Empty) sb.AppendLine(PathOf(tm.transform) + ": " + tm.text.Replace("\n", " / "));
 		if (DialogManager.Instance != null && DialogManager.Instance.IsOpen)
 			sb.AppendLine("[dialog] " + DialogManager.Instance.OpenTitle + ": " + DialogManager.Instance.OpenMessage.Replace("\n", " / "));
 		return sb.ToString();
-	}
-
-	public static List<TextMesh> Texts()
-	{
-		var list = new List<TextMesh>();
-		foreach (TextMesh tm in Engine.FindAll<TextMesh>()) list.Add(tm);
-		return list;
 	}
 
 	public static string PathOf(Transform t) { return t.parent == null ? t.name : PathOf(t.parent) + "/" + t.name; }

@@ -94,7 +94,7 @@ namespace UnityEngine
 			if (value && !GetBool(name)) firedFrame = Engine.frame + 1;
 			bools[name] = value;
 		}
-		public bool GetBool(string name) { return bools.TryGetValue(name, out bool v) && v; }
+		bool GetBool(string name) { return bools.TryGetValue(name, out bool v) && v; }
 		public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layer) { return new AnimatorStateInfo(); }
 		public static int StringToHash(string name) { return name.GetHashCode(); }
 
@@ -134,13 +134,12 @@ namespace UnityEngine
 
 	public class Rigidbody2D : Component
 	{
-		public float gravityScale = 1f;
-		public Vector2 velocity;
+		Vector2 velocity;
 		/// <summary>Mass 1: the force is an impulse over one physics step of 1/50 s.</summary>
 		public void AddForce(Vector2 force) { velocity = velocity + force * 0.02f; }
 		internal void Tick()
 		{
-			velocity.y -= 9.81f * gravityScale * Time.deltaTime;
+			velocity.y -= 9.81f * Time.deltaTime;
 			transform.position = transform.position + (Vector3)(velocity * Time.deltaTime);
 		}
 	}

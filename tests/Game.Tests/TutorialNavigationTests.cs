@@ -67,7 +67,7 @@ public class TutorialNavigationTests
 
 		World.Run("tap " + Purchase);
 		Assert.True(Explained[8]);
-		TapWhenReady("PurchaseScene/Weapon/WeaponAA/WeaponButton", b => b.transform.parent.Find("Num").GetComponent<TextMesh>().text != string.Empty);
+		TapWhenReady("PurchaseScene/Weapon/WeaponAA/WeaponButton", b => b.transform.parent.FindChild("Num").GetComponent<TextMesh>().text != string.Empty);
 		Assert.True(Explained[9]);
 		World.Run("tap " + Popup + "/bt_buy");
 		Ok(10);
