@@ -51,6 +51,7 @@ public static class World
 		{
 			Assert.True(DateTime.UtcNow < end, "timed out");
 			Host.Frames(1);
+			System.Threading.Thread.Sleep(1); // so that game time does not race ahead of the server's answers
 		}
 	}
 
