@@ -23,16 +23,6 @@ public class BoostShareTests
 	/// <summary>A day of its own on the server's clock, so its share count starts at 0.</summary>
 	static void ShareDay(int day) { Host.Server.Now = () => new DateTime(2001, 1, day, 12, 0, 0, DateTimeKind.Utc); }
 
-	static string Printed(Action act)
-	{
-		TextWriter before = Console.Out;
-		var sw = new StringWriter();
-		Console.SetOut(sw);
-		try { act(); }
-		finally { Console.SetOut(before); }
-		return sw.ToString();
-	}
-
 	static void ToPurchase()
 	{
 		World.Run("tap CommonScene/SceneSelect/PurchaseButton");
@@ -70,7 +60,7 @@ public class BoostShareTests
 		{
 			ToPurchase();
 			World.Run("tap PurchaseScene/Share/Share");
-			string printed = Printed(() => World.Run("tap " + Popup + "bt_AndroidShare"));
+			string printed = World.Printed(() => World.Run("tap " + Popup + "bt_AndroidShare"));
 			Assert.Contains("[Twitter] ", printed);
 			World.Until(() => Chips() == 25);
 			World.Run("tap " + Popup + "bt_close");
@@ -80,7 +70,7 @@ public class BoostShareTests
 			World.Until(() => GameObject.Find(Popup + "bt_AndroidShare") != null);
 			Assert.True(File.Exists(Application.persistentDataPath + "/Img/src.png"));
 			Assert.Equal("screenshot", PopupInit.Instance.shareType);
-			printed = Printed(() => World.Run("tap " + Popup + "bt_AndroidShare"));
+			printed = World.Printed(() => World.Run("tap " + Popup + "bt_AndroidShare"));
 			Assert.Contains("image: " + Application.persistentDataPath + "/Img/src.png", printed);
 			Assert.Empty(Engine.Errors);
 		}
@@ -93,7 +83,7 @@ public class BoostShareTests
 		SetChips(0);
 		World.StartInMain("prod", "50");
 		ToPurchase();
-		string printed = Printed(() =>
+		string printed = World.Printed(() =>
 		{
 			World.Run("tap PurchaseScene/Share/Review");
 			World.Run("tap " + Popup + "bt_buy");
@@ -116,7 +106,7 @@ public class BoostShareTests
 		World.StartInMain("prod", "50");
 		ToPurchase();
 		World.Run("tap PurchaseScene/BoostStart/BoostStart");
-		string printed = Printed(() => World.Run("tap BoostPopup/Popup/" + button));
+		string printed = World.Printed(() => World.Run("tap BoostPopup/Popup/" + button));
 		Assert.Equal(boostX == 0, printed.Contains("se2"));
 		if (boostX == 0) World.Run("tap BoostPopup/Popup/bt_close");
 		World.Until(() => GameObject.Find("BoostPopup") == null);
@@ -160,7 +150,7 @@ public class BoostShareTests
 		World.Until(() => GameObject.Find("StatusScene/Achievement/Achievement/doku1/AchieveButton") != null);
 		Host.Wait(0.2f);
 		World.Run("tap StatusScene/Achievement/Achievement/doku1/AchieveButton");
-		string printed = Printed(() => World.Run("tap " + Popup + "bt_AndroidShare"));
+		string printed = World.Printed(() => World.Run("tap " + Popup + "bt_AndroidShare"));
 		Assert.Contains("OnPostTwitter NotFound", printed);
 		Assert.Contains("OnPostFacebook NotFound", printed);
 		Assert.False(App.isPostBoost);
@@ -199,7 +189,7 @@ public class BoostShareTests
 		for (int i = 1; i <= 2 * cnt; i++)
 		{
 			string button = i % 2 == 1 ? "PurchaseButton" : "ProdButton";
-			string printed = Printed(() => World.Run("tap CommonScene/SceneSelect/" + button));
+			string printed = World.Printed(() => World.Run("tap CommonScene/SceneSelect/" + button));
 			Assert.Equal(i % cnt == 0, printed.Contains("[AdMob] RequestInterStitial"));
 		}
 	}

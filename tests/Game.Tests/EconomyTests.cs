@@ -23,15 +23,7 @@ public class EconomyTests
 	}
 
 	/// <summary>Runs a command and returns what it printed (the sounds: se2 is the popup's shake).</summary>
-	static string Heard(string command)
-	{
-		TextWriter old = Console.Out;
-		var sw = new StringWriter();
-		Console.SetOut(sw);
-		try { World.Run(command); }
-		finally { Console.SetOut(old); }
-		return sw.ToString();
-	}
+	static string Heard(string command) { return World.Printed(() => World.Run(command)); }
 
 	/// <summary>
 	/// Opens the shop through the scene button and waits for its items and weapons. Init shows ProdScene

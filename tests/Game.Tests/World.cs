@@ -57,6 +57,17 @@ public static class World
 
 	public static string Run(string command) { return Host.Run(command); }
 
+	/// <summary>What the game printed while act ran (sounds, shares, ads).</summary>
+	public static string Printed(Action act)
+	{
+		TextWriter before = Console.Out;
+		var sw = new StringWriter();
+		Console.SetOut(sw);
+		try { act(); }
+		finally { Console.SetOut(before); }
+		return sw.ToString();
+	}
+
 	public static string Dialog { get { return DialogManager.Instance != null && DialogManager.Instance.IsOpen ? DialogManager.Instance.OpenTitle : null; } }
 
 	public static string Text(string path) { return GameObject.Find(path).GetComponent<TextMesh>().text; }
