@@ -9,12 +9,18 @@ public static class Build
 	public static GameObject Obj(GameObject parent, string name, float x, float y, float z)
 	{
 		GameObject go = parent == null ? new GameObject(name) : Engine.Child(parent, name);
+		Place(go, x, y, z);
+		return go;
+	}
+
+	/// <summary>Places an existing object (such as a prefab's root) through CommonSetting.</summary>
+	public static void Place(GameObject go, float x, float y, float z)
+	{
 		var cs = go.AddComponent<CommonSetting>();
 		cs.x = x;
 		cs.y = y;
 		cs.z = z;
 		go.transform.position = new Vector3(Global.BaseTopLeftX + x / Global.PixelToUnits, Global.BaseTopLeftY - y / Global.PixelToUnits, z);
-		return go;
 	}
 
 	/// <summary>A plain object without placement (managers, folders).</summary>

@@ -10,13 +10,13 @@ public static class ProdScenePrefabs
 		// The stage that StatusObject finds as Stage/Stage; the kobitos fly to it.
 		GameObject stage = Engine.Prefab("ProdScene/Stage/Stage", root =>
 		{
-			Scenes.Place(root, 320, 400, 20);
+			Build.Place(root, 320, 400, 20);
 			Build.Sprite(root, false);
 		});
 
 		Engine.Prefab("ProdScene/StatusChara/StatusChara", root =>
 		{
-			Scenes.Place(root, 320, 330, 10);
+			Build.Place(root, 320, 330, 10);
 			Build.Sprite(root, true);
 			Build.Add<StatusChara>(root, c => c.diffSize = 1f);
 		});
@@ -59,14 +59,14 @@ public static class ProdScenePrefabs
 
 		Engine.Prefab("ProdScene/Spore/Spore", root =>
 		{
-			Scenes.Place(root, 460, 300, 5);
+			Build.Place(root, 460, 300, 5);
 			Build.Sprite(root, false);
 			root.AddComponent<Spore>();
 		});
 
 		Engine.Prefab("ProdScene/CaptureScreenShot/CaptureScreenShotButton", root =>
 		{
-			Scenes.Place(root, 580, 220, -60);
+			Build.Place(root, 580, 220, -60);
 			Build.Sprite(root, true);
 			root.AddComponent<CaptureScreenShotButton>();
 		});
@@ -74,7 +74,7 @@ public static class ProdScenePrefabs
 		// The enemy that EnemyManager instantiates under itself (sprite path from its EnemyManager parent).
 		Engine.Prefab("ProdScene/Enemy/doku", root =>
 		{
-			Scenes.Place(root, 320, 300, -50);
+			Build.Place(root, 320, 300, -50);
 			Build.Sprite(root, true);
 			root.AddComponent<EnemyTemplate>();
 			GameObject pointer = Build.Obj(root, "Explain18", 320, 60, -51);

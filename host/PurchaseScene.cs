@@ -17,7 +17,7 @@ public static class PurchaseScenePrefabs
 		Engine.Prefab("PurchaseScene/Weapon/WeaponAB", root => Weapon(root, 230));
 		Engine.Prefab("PurchaseScene/BoostStart/BoostStart", root =>
 		{
-			Scenes.Place(root, 370, 250, ButtonZ);
+			Build.Place(root, 370, 250, ButtonZ);
 			Build.Sprite(root, true);
 			root.AddComponent<BoostStart>();
 		});
@@ -39,7 +39,7 @@ public static class PurchaseScenePrefabs
 		});
 		Engine.Prefab("PurchaseScene/Ad/AD", root =>
 		{
-			Scenes.Place(root, 510, 250, ButtonZ);
+			Build.Place(root, 510, 250, ButtonZ);
 			Build.Sprite(root, true);
 			root.AddComponent<ADButton>();
 		});
@@ -94,7 +94,7 @@ public static class PurchaseScenePrefabs
 	/// <summary>A button at row y 420 with its icon and text children; returns the text.</summary>
 	static GameObject IconButton(GameObject root, float x, string iconName)
 	{
-		Scenes.Place(root, x, 420, ButtonZ);
+		Build.Place(root, x, 420, ButtonZ);
 		Build.Sprite(root, true);
 		Build.Sprite(Build.Obj(root, iconName, x, 420, DecorZ), false);
 		GameObject text = Build.Obj(root, "Text", x, 480, DecorZ);

@@ -148,7 +148,7 @@ public static class Scenes
 		Engine.Prefab("CommonScene/ScoreBoard/BoostTimer", root => ScoreText<BoostTimer>(root, 120));
 		Engine.Prefab("CommonScene/ScoreBoard/EnergyBar", root =>
 		{
-			Place(root, 320, 160, -60);
+			Build.Place(root, 320, 160, -60);
 			Build.Sprite(root, false);
 			GameObject energy = Build.Obj(root, "energy", 320, 160, -61);
 			Build.Sprite(energy, false);
@@ -156,7 +156,7 @@ public static class Scenes
 		});
 		Engine.Prefab("CommonScene/ScoreBoard/EnemyMark", root =>
 		{
-			Place(root, 600, 40, -60);
+			Build.Place(root, 600, 40, -60);
 			Build.Sprite(root, false);
 			root.AddComponent<EnemyMark>();
 		});
@@ -164,26 +164,16 @@ public static class Scenes
 
 	static void SceneButton<T>(GameObject root, float x) where T : MonoBehaviour, new()
 	{
-		Place(root, x, 1086, -70);
+		Build.Place(root, x, 1086, -70);
 		Build.Sprite(root, true);
 		root.AddComponent<T>();
 	}
 
 	static void ScoreText<T>(GameObject root, float y) where T : MonoBehaviour, new()
 	{
-		Place(root, 320, y, -60);
+		Build.Place(root, 320, y, -60);
 		Build.Text(root);
 		root.AddComponent<T>();
-	}
-
-	/// <summary>Placement for a prefab root, which Engine.Prefab has already made.</summary>
-	public static void Place(GameObject root, float x, float y, float z)
-	{
-		var cs = root.AddComponent<CommonSetting>();
-		cs.x = x;
-		cs.y = y;
-		cs.z = z;
-		root.transform.position = new Vector3(Global.BaseTopLeftX + x / Global.PixelToUnits, Global.BaseTopLeftY - y / Global.PixelToUnits, z);
 	}
 
 	/// <summary>The tutorial's steps (DESIGN §7): D = dialog with its next step, P = pointer.</summary>
@@ -207,7 +197,7 @@ public static class Scenes
 			float x = at.ContainsKey(n) ? at[n][0] : 320, y = at.ContainsKey(n) ? at[n][1] : 600;
 			Engine.Prefab("Lib/ExplainManager/Explain" + n, root =>
 			{
-				Place(root, x, y, -95);
+				Build.Place(root, x, y, -95);
 				Build.Add<Explain>(root, e =>
 				{
 					e.num = n;

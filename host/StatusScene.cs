@@ -10,18 +10,18 @@ public static class StatusScenePrefabs
 		// Status board: a plate behind the labels (left) and the values (right).
 		Engine.Prefab("StatusScene/Board/BoardTitle", root =>
 		{
-			Place(root, 320, 360, 10);
+			Build.Place(root, 320, 360, 10);
 			Build.Sprite(root, false);
 		});
 		Engine.Prefab("StatusScene/Board/StatusLeftBoard", root =>
 		{
-			Place(root, 40, 220, 0);
+			Build.Place(root, 40, 220, 0);
 			Build.Text(root);
 			root.AddComponent<StatusLeftBoard>();
 		});
 		Engine.Prefab("StatusScene/Board/StatusBoard", root =>
 		{
-			Place(root, 420, 220, 0);
+			Build.Place(root, 420, 220, 0);
 			Build.Text(root);
 			root.AddComponent<StatusBoard>();
 		});
@@ -33,7 +33,7 @@ public static class StatusScenePrefabs
 			float x = 95 + 150 * num;
 			Engine.Prefab("StatusScene/EnemyLog/EnemyLog" + num, root =>
 			{
-				Place(root, x, 600, -10);
+				Build.Place(root, x, 600, -10);
 				Build.Sprite(root, true);
 				Build.Add<EnemyLogButton>(root, e => e.num = num);
 				Build.Obj(root, "Icon", x, 600, -11).AddComponent<SpriteRenderer>();
@@ -51,7 +51,7 @@ public static class StatusScenePrefabs
 		// 110 px apart from its y; 921 keeps every row (921, 1031, 1141, ...) off the scene buttons (y 1036..1136).
 		Engine.Prefab("StatusScene/Achievement/Achievement", root =>
 		{
-			Place(root, 0, 921, 0);
+			Build.Place(root, 0, 921, 0);
 			GameObject button = Build.Obj(root, "AchieveButton", 0, 0, -10);
 			Build.Sprite(button, true).isPivotCenter = false;
 			button.AddComponent<AchievementButton>();
@@ -71,19 +71,9 @@ public static class StatusScenePrefabs
 	{
 		Engine.Prefab("StatusScene/Share/" + name, root =>
 		{
-			Place(root, x, 780, -10);
+			Build.Place(root, x, 780, -10);
 			Build.Sprite(root, true);
 			root.AddComponent<T>();
 		});
-	}
-
-	/// <summary>Placement for a prefab root, which Engine.Prefab has already made.</summary>
-	static void Place(GameObject root, float x, float y, float z)
-	{
-		var cs = root.AddComponent<CommonSetting>();
-		cs.x = x;
-		cs.y = y;
-		cs.z = z;
-		root.transform.position = new Vector3(Global.BaseTopLeftX + x / Global.PixelToUnits, Global.BaseTopLeftY - y / Global.PixelToUnits, z);
 	}
 }
