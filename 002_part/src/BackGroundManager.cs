@@ -187,8 +187,8 @@ public class BackGroundManager : SMonoBehaviour<BackGroundManager>
             else
             {
                 DM.isQuitBack = "false";
-                // Without server time, onResumeTime keeps its previous value when the fallback
-                // computes the gap.
+                // Without server time, onResumeTime keeps its previous value, so the fallback finds
+                // no gap and the time away is credited at the next resume that gets server time.
                 yield return StartCoroutine(OnBackGroundCalc(null, new decimal(), new decimal(), new decimal(), 0, null, false));
             }
         }
@@ -297,7 +297,7 @@ public class BackGroundManager : SMonoBehaviour<BackGroundManager>
             intervalCalc = int.Parse(DM.tableSomething["NotificationInterval"][4]);
             backgroundSpeed = decimal.Parse(DM.tableSomething["NotificationInterval"][5]);
 
-            double background_time = DM.onResumeTime - DM.onPauseTime;
+            double background_time = Math.Max(0, DM.onResumeTime - DM.onPauseTime);
             Debug.Log("backgroundSpeed: " + backgroundSpeed);
             Debug.Log("OnResumeTime: " + DM.onResumeTime);
             Debug.Log("OnPauseTime:" + DM.onPauseTime);

@@ -678,6 +678,8 @@ public class DataManager : SMonoBehaviour<DataManager>
 
         //ロードする前にisLoadedAllを確認。(Awake→Loadはプレイヤーの入力よりも先に行われるため。)
         yield return StartCoroutine(this.LoadTable());
+        //テーブルが揃わなかった場合（接続エラー表示済み）
+        if (tableProd == null) yield break;
         //テーブル読み込み終了
         isLoadedAll = true;
 

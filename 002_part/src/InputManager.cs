@@ -38,7 +38,7 @@ public class InputManager : SMonoBehaviour<InputManager>
 			SMonoBehaviour<SceneCreator>.Instance.CreateDirectories ("ProdScene", 1);
 			isLockEscape = true;
 
-		} else {
+		} else if (!Input.GetKey (KeyCode.Escape)) {
 			isLockEscape = false;
 		}
 	}

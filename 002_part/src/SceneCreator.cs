@@ -49,7 +49,7 @@ public class SceneCreator : SMonoBehaviour<SceneCreator>
         // The counter above has already advanced even when the requested scene is current and the
         // method returns here.
         if (nowScene == null) { }
-        else if (nowScene.name == scene) { return; }
+        else if (nowScene.name == scene) { FM.HideIndicator(); return; }
 
         if (dirList == null)
         {
@@ -89,6 +89,7 @@ public class SceneCreator : SMonoBehaviour<SceneCreator>
         if (mode == 0) { }
         else if (mode == 2)
         {     //キャッシュせずに削除するケース（完全削除）
+            cache.Remove(beforeObj.name);
             Destroy(beforeObj);
         }
         else if (mode == 1)
@@ -152,7 +153,7 @@ public class SceneCreator : SMonoBehaviour<SceneCreator>
                 GameObject newObj = new GameObject();
                 newObj.transform.parent = parent.transform;
                 newObj.name = floder;
-                CreateDirectories_(floder, newObj, tmpFileList.ToArray(), dir + "/" + floder);
+                CreateDirectories_(floder, newObj, tmpFileList.ToArray(), relativePath + "/" + floder);
             }
         }
     }

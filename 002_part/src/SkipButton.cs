@@ -27,6 +27,7 @@ public class SkipButton : MonoBehaviour
 		}
 		
 		if(Application.loadedLevelName == "Main") {
+			isTransMain = false;
 			SMonoBehaviour<SoundManager>.Instance.PlayBGM(0);
 			SMonoBehaviour<SceneCreator>.Instance.CreateDirectories("ProdScene", 0);
 			SMonoBehaviour<StoryManager>.Instance.OnEndStory();

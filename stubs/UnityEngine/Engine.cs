@@ -233,7 +233,7 @@ namespace UnityEngine
 			Call(mb, name, new object[0]);
 		}
 
-		/// <summary>Unity's serializer: null strings, arrays, lists and [Serializable] class fields get empty values.</summary>
+		/// <summary>Unity's serializer: null strings, arrays, lists and [Serializable] class fields get empty values (not dictionaries).</summary>
 		internal static void SerializerDefaults(Component c)
 		{
 			if (c.GetType().Assembly == typeof(Engine).Assembly) return;
@@ -244,7 +244,7 @@ namespace UnityEngine
 				if (t == typeof(string)) f.SetValue(c, string.Empty);
 				else if (t.IsArray) f.SetValue(c, Array.CreateInstance(t.GetElementType(), 0));
 				else if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>)) f.SetValue(c, Activator.CreateInstance(t));
-				else if (t.IsClass && t.IsSerializable && !typeof(Object).IsAssignableFrom(t)) f.SetValue(c, Activator.CreateInstance(t));
+				else if (t.IsClass && t.IsSerializable && !t.IsGenericType && !typeof(Object).IsAssignableFrom(t)) f.SetValue(c, Activator.CreateInstance(t));
 			}
 		}
 

@@ -92,6 +92,18 @@ public class AwayTests : IDisposable
 		Assert.Equal(0m, DataManager.Instance.enemyEncount);
 	}
 
+	[Fact]
+	public void ResumeWithoutServerTimeCountsNoTimeAway()
+	{
+		World.StartInMain();
+		DataManager.Instance.OnAppTime = 130;
+		World.Run("pause");
+		Environment.SetEnvironmentVariable("GAME_SERVER", "http://127.0.0.1:1");
+		World.Run("resume");
+		World.Until(() => BackGroundManager.Instance.isCalced);
+		Assert.Equal(0m, DataManager.Instance.enemyEncount);
+	}
+
 	// "seconds,weapons,prod,sumprod,maxprod,energy,log…": N1 rounding, weapons by position, enemies by "n|damage destroy|status".
 	[Theory]
 	[InlineData(false, 0f)]

@@ -14,6 +14,7 @@ public class StartTests
 		World.Until(() => World.Dialog != null);
 		Assert.Equal("Main", Application.loadedLevelName);
 		Assert.NotNull(GameObject.Find("ProdScene"));
+		Assert.False(FilterManager.Instance.indicator.activeSelf);
 		World.Until(() => World.Text("CommonScene/ScoreBoard/ProdText").StartsWith("BONSAI力"));
 		Assert.Equal(DataManager.Instance.tableSomething["Explain0"][1], World.Dialog);
 		World.Run("ok");
@@ -34,5 +35,31 @@ public class StartTests
 		World.Start(null, false);
 		World.Until(() => World.Dialog != null);
 		Assert.Equal("接続エラー", World.Dialog);
+	}
+
+	[Fact]
+	public void TableThatFailsToLoadShowsTheConnectionDialogAndLeavesTheDataUnloaded()
+	{
+		string data = Path.Combine(World.NewSave(), "Data");
+		Directory.CreateDirectory(Path.Combine(data, "CSV"));
+		foreach (string file in Directory.GetFiles(Path.Combine(System.AppContext.BaseDirectory, "Data", "CSV")))
+			if (!file.EndsWith("tableEnemy.csv")) File.Copy(file, Path.Combine(data, "CSV", Path.GetFileName(file)));
+		GameServer shared = Host.Server;
+		Host.Server = new GameServer(data);
+		Host.Server.Start();
+		try
+		{
+			World.Start(World.PastTutorial());
+			World.Until(() => World.Dialog != null);
+			Host.Wait(2);
+			Assert.Equal("接続エラー", World.Dialog);
+			Assert.False(DataManager.Instance.isLoadedAll);
+			Assert.Empty(Engine.Errors);
+		}
+		finally
+		{
+			Host.Server.Stop();
+			Host.Server = shared;
+		}
 	}
 }

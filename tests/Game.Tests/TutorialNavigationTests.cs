@@ -171,9 +171,17 @@ public class TutorialNavigationTests
 		Assert.NotNull(GameObject.Find("StatusScene"));
 		Assert.False(purchase.activeSelf);
 
-		World.Run("back");
+		// Back held for three frames changes the scene once; back on ProdScene leaves no indicator on.
+		Global.interstitial_cnt = 0;
+		Engine.SetKey(KeyCode.Escape, true);
+		Host.Frames(3);
+		Engine.SetKey(KeyCode.Escape, false);
+		Host.Frames(1);
+		Assert.Equal(1, Global.interstitial_cnt);
 		Assert.Same(prod, GameObject.Find("ProdScene"));
 		Assert.Null(GameObject.Find("StatusScene"));
+		World.Run("back");
+		Assert.False(FilterManager.Instance.indicator.activeSelf);
 		World.Run("tap " + Purchase);
 		Assert.Same(purchase, GameObject.Find("PurchaseScene"));
 		World.Run("tap CommonScene/SceneSelect/ProdButton");
@@ -280,6 +288,17 @@ public class TutorialNavigationTests
 		Assert.NotNull(GameObject.Find("StatusScene"));
 		SC.CreateDirectories("StatusScene", 2);
 		Assert.NotNull(GameObject.Find("StatusScene"));
+		// A scene taken from the cache and then destroyed is built anew when asked for again.
+		SC.CreateDirectories("PurchaseScene", 1);
+		SC.CreateDirectories("StatusScene", 2);
+		Host.Frames(1);
+		SC.CreateDirectories("PurchaseScene", 1);
+		Assert.NotNull(GameObject.Find("PurchaseScene"));
+		// A prefab three folder levels deep loads from its whole path.
+		Engine.Prefab("Deep/A/B/Leaf", go => { });
+		SC.dirList = new TextAsset { text = "Deep\nDeep/A\nDeep/A/B\nDeep/A/B/Leaf.prefab" };
+		SC.CreateDirectories("Deep", 0);
+		Assert.NotNull(GameObject.Find("Deep/A/B/Leaf"));
 		Assert.Equal(1, Engine.FindAll<Transform>().Count(t => t.parent == null && t.name == "CommonScene"));
 	}
 }
