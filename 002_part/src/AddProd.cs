@@ -124,15 +124,15 @@ public class AddProd : MonoBehaviour {
             bgSR.enabled = true;
             Color c = bgSR.color;
             // While any unit is owned, the background sprite's alpha is raised by 0.01 each frame.
-            if (c.a < 255f)
+            if (c.a < 1f)
                 bgSR.color += new Color(0, 0, 0, 0.01f);
             else
-                bgSR.color = new Color(255f, 255f, 255f, 255f);
+                bgSR.color = new Color(1f, 1f, 1f, 1f);
         }
         else
         {
             bgSR.enabled = false;
-            bgSR.color = new Color(255f, 255f, 255f, 0);
+            bgSR.color = new Color(1f, 1f, 1f, 0);
         }
 
         foreach (Transform child in transform)

@@ -371,9 +371,8 @@ public class BackGroundManager : SMonoBehaviour<BackGroundManager>
                     //武器あったら撃破とログ追加
                     for (weaponIndex = 0; weaponIndex < weapons.Length; weaponIndex++)
                     {
-                        // Names that are not among the owned weapons are skipped.
-                        if (!DM.WeaponNum.ContainsKey(weapons[weaponIndex])) { continue; }
-                        if (DM.WeaponNum[weapons[weaponIndex]] > 0)
+                        // Names that are not among the owned weapons count as empty.
+                        if (DM.WeaponNum.ContainsKey(weapons[weaponIndex]) && DM.WeaponNum[weapons[weaponIndex]] > 0)
                         {
                             // The first listed weapon with a count above zero is spent, a defeat
                             // is logged with zero damage and zero destroy, and the search stops.

@@ -193,7 +193,7 @@ public class DataManager : SMonoBehaviour<DataManager>
         WWW www = new WWW(Global.SERVER_PATH_C + "/time_format.php");
         yield return www;
 
-        firstProdTime = www.text;
+        if (www.error == null) firstProdTime = www.text;
     }
 
     public void SetAddProd(decimal value, bool isTouch = false)

@@ -50,7 +50,7 @@ public class EnemyTemplate : MonoBehaviour{
 		}
 
 		//敵データの取得
-		weakWeapon = DM.TableEnemyAt(gameObject.name)[8].Split(" "[0]);
+		weakWeapon = DM.TableEnemyAt(gameObject.name)[8].Split(new char[]{' '}, System.StringSplitOptions.RemoveEmptyEntries);
 		if(weakWeapon.Length == 0){
 			weakWeapon = new string[1]{"Touch"};
 		}
@@ -113,12 +113,12 @@ public class EnemyTemplate : MonoBehaviour{
 		}
 		moveTimer += Time.deltaTime;
 		//とりあえず、ただの線形補間
-		CS.x = sx * (moveTime-moveTimer) + gx * moveTimer;
-		CS.y = sy * (moveTime-moveTimer) + gy * moveTimer;
+		CS.x = sx * (1 - moveTimer/moveTime) + gx * moveTimer/moveTime;
+		CS.y = sy * (1 - moveTimer/moveTime) + gy * moveTimer/moveTime;
 		CS.z = -50f;
 
 		status = "Move";
-		if(moveTimer > 1.0f){
+		if(moveTimer > moveTime){
 			moveTimer = 0f;
 			isMove = false;
 		}

@@ -417,7 +417,7 @@ public class ItemButton : MonoBehaviour
         SM.PlaySE(1);
         transform.parent.transform.parent.GetComponent<TuneUpItem>().PutItemButton();
 
-        PopupInit.Instance.OnClose();
+        if (type != 4) PopupInit.Instance.OnClose();
 
     }
 

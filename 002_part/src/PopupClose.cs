@@ -21,6 +21,8 @@ public class PopupClose : MonoBehaviour
         {
             return;
         }
+        if (SMonoBehaviour<PopupInit>.Instance.isAnim)
+            return;
         SMonoBehaviour<FilterManager>.Instance.HideFilter();
         SMonoBehaviour<PopupInit>.Instance.OnClose(false);
     }

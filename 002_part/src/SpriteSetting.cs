@@ -57,7 +57,7 @@ public class SpriteSetting : SMonoBehaviour<SpriteSetting>
                     }
                     else if (transform.parent.gameObject.name == "EnemyManager")
                     {
-                        path += "ProdScene/" + transform.parent.gameObject.name + "/" + gameObject.name + ".png";
+                        path = "ProdScene/" + transform.parent.gameObject.name + "/" + gameObject.name + ".png";
                     }
                     else
                     {
