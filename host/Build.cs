@@ -8,7 +8,7 @@ public static class Build
 	/// <summary>An object under parent (a root when parent is null) placed at x, y pixels from the top left and depth z.</summary>
 	public static GameObject Obj(GameObject parent, string name, float x, float y, float z)
 	{
-		GameObject go = parent == null ? new GameObject(name) : Engine.Child(parent, name);
+		GameObject go = Node(parent, name);
 		Place(go, x, y, z);
 		return go;
 	}
