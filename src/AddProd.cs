@@ -199,7 +199,7 @@ public class AddProd : MonoBehaviour {
         autoprodSpeed = (DM.autoprodSpeed[key] == 1) ? decimal.Parse(DM.TableProdAt(key)[5]) : DM.autoprodSpeed[key];
         prodUP = autoprodSpeed;
 
-        cost = (autoprodNum == 0) ? costInit : costInit * (decimal)Mathf.Pow((float)costUP, (float)autoprodNum);
+        cost = (autoprodNum == 0) ? costInit : costInit * (decimal)Mathf.Pow((float)costUP, autoprodNum);
 
         // May turn a locked status 2 into 1 and also stores the result in DataManager.
         autoprodStatus = AutoProdCondition.Instance.OnOpenCondition(key, autoprodStatus, open_keys, open_num_arr);

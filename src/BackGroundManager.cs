@@ -1,11 +1,11 @@
 /*
  * Saves state and hands current values to NotificationManager when the app is paused. On resume it
  * fetches server time and credits what happened while the app was away. On pause it stores the
- * pause timestamp and a snapshot of weapon counts in NM.h. On resume it waits for the notification
- * side to report its simulated values, and uses them in OnBackGroundCalc when its interval agrees
- * with the server's; otherwise OnBackGroundCalc simulates the gap itself, step by step, from table
- * settings. Both halves rely on tableWeapon and tableEnemy enumerating in the same order each
- * time.
+ * pause timestamp and a snapshot of weapon counts in NM.weaponNum. On resume it waits for the
+ * notification side to report its simulated values, and uses them in OnBackGroundCalc when its
+ * interval agrees with the server's; otherwise OnBackGroundCalc simulates the gap itself, step by
+ * step, from table settings. Both halves rely on tableWeapon and tableEnemy enumerating in the same
+ * order each time.
  */
 using UnityEngine;
 using System;
@@ -80,12 +80,12 @@ public class BackGroundManager : SMonoBehaviour<BackGroundManager>
 
             // Weapon counts are packed by position in tableWeapon order. OnBackGroundCalc writes
             // them back by the same position, so the two loops must enumerate identically.
-            NM.h = new int[DM.tableWeapon.Count];
+            NM.weaponNum = new int[DM.tableWeapon.Count];
             int i = 0;
             foreach (var weaponContents in DM.tableWeapon)
             {
-                NM.h[i] = DM.weaponNum[weaponContents.Key];
-                Debug.Log("Device: weaponNum[" + i + "]: " + NM.h[i]);
+                NM.weaponNum[i] = DM.weaponNum[weaponContents.Key];
+                Debug.Log("Device: weaponNum[" + i + "]: " + NM.weaponNum[i]);
                 i++;
             }
 
@@ -109,7 +109,7 @@ public class BackGroundManager : SMonoBehaviour<BackGroundManager>
 
             // Production speed is handed over already scaled by backgroundSpeed, whereas the
             // resume call below passes the unscaled DM.Speed.
-            NM.StartPause(true, NM.h, notification_interval, DM.maxprod, backgroundSpeed * DM.Speed, DM.Prod, DM.energy, DM.damage, Global.isTwoParamater, enemyInfo, message);
+            NM.StartPause(true, NM.weaponNum, notification_interval, DM.maxprod, backgroundSpeed * DM.Speed, DM.Prod, DM.energy, DM.damage, Global.isTwoParamater, enemyInfo, message);
 
             //Pause
             DM.onPauseTime = DM.onResumeTime + DM.OnAppTime;
@@ -141,7 +141,7 @@ public class BackGroundManager : SMonoBehaviour<BackGroundManager>
             }
 
             //Resume
-            NM.StartPause(false, NM.h, notification_interval, DM.maxprod, DM.Speed, DM.Prod, DM.energy, DM.damage, Global.isTwoParamater);
+            NM.StartPause(false, NM.weaponNum, notification_interval, DM.maxprod, DM.Speed, DM.Prod, DM.energy, DM.damage, Global.isTwoParamater);
             // Error display is turned off before the time request.
             SM.isShowError = false;
             yield return StartCoroutine(SM.GetNowTime());
@@ -175,7 +175,7 @@ public class BackGroundManager : SMonoBehaviour<BackGroundManager>
                 }
                 else
                 {
-                    yield return StartCoroutine(OnBackGroundCalc(NM.h
+                    yield return StartCoroutine(OnBackGroundCalc(NM.weaponNum
                                                                , NM._prod
                                                                , NM._sumprod
                                                                , NM._maxprod
@@ -197,7 +197,7 @@ public class BackGroundManager : SMonoBehaviour<BackGroundManager>
     //バックグラウンドから復帰したときの復帰ステータスにもう一度するための関数
     //flag: 通知設定成功時（通知から復帰時）はこの値にtrueを入れる、
     //flag: 通知設定失敗時（強制終了時）はこの値にfalseを入れる
-    public System.Collections.IEnumerator OnBackGroundCalc(int[] h, decimal prod, decimal sumprod, decimal maxprod, float energy, System.Collections.Generic.List<string> log, bool flag)
+    public System.Collections.IEnumerator OnBackGroundCalc(int[] weaponNum, decimal prod, decimal sumprod, decimal maxprod, float energy, System.Collections.Generic.List<string> log, bool flag)
     {
         DataManager DM = DataManager.Instance;
 
@@ -240,10 +240,11 @@ public class BackGroundManager : SMonoBehaviour<BackGroundManager>
 
             int i = 0;
 
-            // Restores weapon counts by position from h, matching the packing order used on pause.
+            // Restores weapon counts by position from weaponNum, matching the packing order used on
+            // pause.
             foreach (var weaponContents in DM.tableWeapon)
             {
-                DM.WeaponNum[weaponContents.Key] = h[i];
+                DM.WeaponNum[weaponContents.Key] = weaponNum[i];
                 i++;
                 Debug.Log("Device: WeaponNum[" + weaponContents.Key + "]: " + DM.weaponNum[weaponContents.Key]);
             }
@@ -260,12 +261,9 @@ public class BackGroundManager : SMonoBehaviour<BackGroundManager>
                     // status defeated.
                     string[] arr = l.Split("|"[0]);
                     float damageTmp = float.Parse(arr[1].Split(" "[0])[0]);
-                    double d_destroy = double.Parse(arr[1].Split(" "[0])[1]);
                     // Formatting with N1 rounds the destroy amount to one decimal place. Group
-                    // separators come from the current culture, and the parse below uses the same
-                    // culture.
-                    string s_destroy = d_destroy.ToString("N1");
-                    decimal destroyTmp = decimal.Parse(s_destroy);
+                    // separators come from the current culture, and the parse uses the same culture.
+                    decimal destroyTmp = decimal.Parse(double.Parse(arr[1].Split(" "[0])[1]).ToString("N1"));
                     //TwoParamaterならダメージとobj消去
                     if (Global.isTwoParamater)
                     {
@@ -306,11 +304,11 @@ public class BackGroundManager : SMonoBehaviour<BackGroundManager>
 
             // Column 6 is added to the measured gap as an extra offset for time-elapse debugging.
             // The sum is truncated to whole seconds.
-            int backgrond_time = (int)(background_time + int.Parse(DM.tableSomething["NotificationInterval"][6]));
+            int background_seconds = (int)(background_time + int.Parse(DM.tableSomething["NotificationInterval"][6]));
 
             // Number of whole steps; the remainder is dropped. For example, 150 seconds with
             // intervalCalc 60 gives 2 steps and the last 30 seconds earn nothing.
-            int modBackGround = backgrond_time / intervalCalc;
+            int modBackGround = background_seconds / intervalCalc;
             // Every step counts as one encounter, added up front.
             DM.enemyEncount += modBackGround;
             Debug.Log("Device: バックグラウンドに行く前の数: " + DM.Prod);
@@ -322,8 +320,8 @@ public class BackGroundManager : SMonoBehaviour<BackGroundManager>
                 // When the gap is shorter than one step, it is credited once in proportion to the
                 // gap. For example, 45 seconds adds backgroundSpeed * Speed * 45 and subtracts
                 // damage * 45, with no encounter.
-                decimal add = backgroundSpeed * DM.Speed * backgrond_time;
-                float sub = DM.damage * backgrond_time;
+                decimal add = backgroundSpeed * DM.Speed * background_seconds;
+                float sub = DM.damage * background_seconds;
                 DM.SetAddProd(add, false);
                 DM.SetSubEnergy(sub, false);
             }
@@ -352,11 +350,11 @@ public class BackGroundManager : SMonoBehaviour<BackGroundManager>
                     // draw. For example, weights 2, 3 and 5 give totals 2, 5 and 10; a draw of 4
                     // exceeds only 2, which selects doku2. This assumes keys doku1 to dokuN
                     // enumerate in that order.
-                    float rand3 = UnityEngine.Random.Range(0f, totalRate);
+                    float rand = UnityEngine.Random.Range(0f, totalRate);
                     int enemyNo = 1;
                     foreach (float f in selectRate)
                     {
-                        if (rand3 > f)
+                        if (rand > f)
                         {
                             enemyNo++;
                         }

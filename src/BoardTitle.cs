@@ -11,11 +11,6 @@ public class ShareButton : MonoBehaviour
 	
 	private GameObject obj;
 
-
-	public ShareButton()
-	{
-	}
-
 	void Start()
 	{
 		DM = SMonoBehaviour<DataManager>.Instance;
@@ -52,21 +47,21 @@ public class ShareButton : MonoBehaviour
 	{
 		SylaRiaFramework.App.isPostBoost = true;
 		
-		string str = SMonoBehaviour<DataManager>.Instance.Rep(SylaRiaFramework.Server.GetBind("share_text"));
-		string str2 = SylaRiaFramework.Server.GetBind("share_url");
+		string shareText = SMonoBehaviour<DataManager>.Instance.Rep(SylaRiaFramework.Server.GetBind("share_text"));
+		string shareUrl = SylaRiaFramework.Server.GetBind("share_url");
 		
 		if(SMonoBehaviour<PopupInit>.Instance.shareType == "screenshot") {
-			Intent.Share(str, str2, Application.persistentDataPath + "/Img/src.png", SylaRiaFramework.Server.GetBind("facebook_url"), "line://msg/image/" + Application.persistentDataPath + "/Img/src.png");
+			Intent.Share(shareText, shareUrl, Application.persistentDataPath + "/Img/src.png", SylaRiaFramework.Server.GetBind("facebook_url"), "line://msg/image/" + Application.persistentDataPath + "/Img/src.png");
 		} else if(SMonoBehaviour<PopupInit>.Instance.shareType == "server") {
-			Intent.Share(str, str2, Application.persistentDataPath + "/title.png", SylaRiaFramework.Server.GetBind("facebook_url"), "line://msg/image/" + Application.persistentDataPath + "/title.png");
+			Intent.Share(shareText, shareUrl, Application.persistentDataPath + "/title.png", SylaRiaFramework.Server.GetBind("facebook_url"), "line://msg/image/" + Application.persistentDataPath + "/title.png");
 		} else if(SMonoBehaviour<PopupInit>.Instance.shareType == "achievement") {
-			string aimg = SMonoBehaviour<PopupInit>.Instance.path.Replace(".png", "L.png");
-			Debug.Log(aimg);
-			Sprite atex = SylaRiaFramework.Util.GetSprite(aimg, new Vector2(0.5f, 0.5f));
-			if(atex != null) {
-				Intent.Share(str, str2, Application.persistentDataPath + "/Img/" + aimg, SylaRiaFramework.Server.GetBind("facebook_url"), "line://msg/image/" + Application.persistentDataPath + "/Img/" + aimg);
+			string LPath = SMonoBehaviour<PopupInit>.Instance.path.Replace(".png", "L.png");
+			Debug.Log(LPath);
+			Sprite sprite = SylaRiaFramework.Util.GetSprite(LPath, new Vector2(0.5f, 0.5f));
+			if(sprite != null) {
+				Intent.Share(shareText, shareUrl, Application.persistentDataPath + "/Img/" + LPath, SylaRiaFramework.Server.GetBind("facebook_url"), "line://msg/image/" + Application.persistentDataPath + "/Img/" + LPath);
 			} else {
-				Intent.Share(str, str2, Application.persistentDataPath + "/Img/" + SMonoBehaviour<PopupInit>.Instance.path, SylaRiaFramework.Server.GetBind("facebook_url"), "line://msg/image/" + Application.persistentDataPath + "/Img/" + SMonoBehaviour<PopupInit>.Instance.path);
+				Intent.Share(shareText, shareUrl, Application.persistentDataPath + "/Img/" + SMonoBehaviour<PopupInit>.Instance.path, SylaRiaFramework.Server.GetBind("facebook_url"), "line://msg/image/" + Application.persistentDataPath + "/Img/" + SMonoBehaviour<PopupInit>.Instance.path);
 			}
 		}
 		
@@ -78,11 +73,6 @@ public class StatusBoard : MonoBehaviour
 {
 	private DataManager DM;
 	private TextMesh TM;
-	
-	
-	public StatusBoard()
-	{
-	}
 
 	void Start()
 	{
@@ -128,11 +118,6 @@ public class StatusBoard : MonoBehaviour
 public class StatusLeftBoard : MonoBehaviour
 {
 	private DataManager DM;
-	
-
-	public StatusLeftBoard()
-	{
-	}
 
 	void Start()
 	{
@@ -142,7 +127,6 @@ public class StatusLeftBoard : MonoBehaviour
 	void Update()
 	{
 		string str;
-		string str2;
 		
 		if(Global.isTwoParamater) {
 				str = string.Empty;
@@ -158,17 +142,17 @@ public class StatusLeftBoard : MonoBehaviour
 				str = str + DM.tableSomething["StatusBoard"][10] + "\n";
 			GetComponent<TextMesh>().text = str;
 		} else {
-				str2 = string.Empty;
-				str2 = str2 + DM.tableSomething["StatusBoard"][2] + "\n";
-				str2 = str2 + DM.tableSomething["StatusBoard"][3] + "\n";
-				str2 = str2 + DM.tableSomething["StatusBoard"][4] + "\n";
-				str2 = str2 + DM.tableSomething["StatusBoard"][5] + "\n";
-				str2 = str2 + DM.tableSomething["StatusBoard"][6] + "\n";
-				str2 = str2 + DM.tableSomething["StatusBoard"][7] + "\n";
-				str2 = str2 + DM.tableSomething["StatusBoard"][8] + "\n";
-				str2 = str2 + DM.tableSomething["StatusBoard"][9] + "\n";
-				str2 = str2 + DM.tableSomething["StatusBoard"][10] + "\n";
-			GetComponent<TextMesh>().text = str2;
+				str = string.Empty;
+				str = str + DM.tableSomething["StatusBoard"][2] + "\n";
+				str = str + DM.tableSomething["StatusBoard"][3] + "\n";
+				str = str + DM.tableSomething["StatusBoard"][4] + "\n";
+				str = str + DM.tableSomething["StatusBoard"][5] + "\n";
+				str = str + DM.tableSomething["StatusBoard"][6] + "\n";
+				str = str + DM.tableSomething["StatusBoard"][7] + "\n";
+				str = str + DM.tableSomething["StatusBoard"][8] + "\n";
+				str = str + DM.tableSomething["StatusBoard"][9] + "\n";
+				str = str + DM.tableSomething["StatusBoard"][10] + "\n";
+			GetComponent<TextMesh>().text = str;
 		}
 	}
 }

@@ -81,27 +81,27 @@ public class CaptureScreenShotButton : MonoBehaviour
     void OnBuy()
     {
         App.isPostBoost = true;
-        string texts = DataManager.Instance.Rep(Server.GetBind("share_text"));
-        string parentheses = Server.GetBind("share_url");
+        string shareText = DataManager.Instance.Rep(Server.GetBind("share_text"));
+        string shareUrl = Server.GetBind("share_url");
         if (PopupInit.Instance.shareType == "screenshot")
         {
-            Intent.Share(texts, parentheses, Application.persistentDataPath + "/Img/src.png", 
+            Intent.Share(shareText, shareUrl, Application.persistentDataPath + "/Img/src.png", 
                 Server.GetBind("facebook_url"), "line://msg/image/" + Application.persistentDataPath + "/Img/src.png");
         }
         else if (PopupInit.Instance.shareType == "server")
         {
-            Intent.Share(texts, parentheses, Application.persistentDataPath + "/title.png", 
+            Intent.Share(shareText, shareUrl, Application.persistentDataPath + "/title.png", 
                 Server.GetBind("facebook_url"), "line://msg/image/" + Application.persistentDataPath + "/title.png");
         } else if (PopupInit.Instance.shareType == "achievement") {
             string LPath = PopupInit.Instance.path.Replace(".png", "L.png");
             Debug.Log(LPath);
             Sprite newSprite = Util.GetSprite(LPath, new Vector2(0.5f, 0.5f));
             if (newSprite != null) {
-                Intent.Share(texts, parentheses, Application.persistentDataPath + "/Img/" + LPath, 
+                Intent.Share(shareText, shareUrl, Application.persistentDataPath + "/Img/" + LPath, 
                     Server.GetBind("facebook_url"), "line://msg/image/" + Application.persistentDataPath + "/Img/" + LPath);
                 
             } else {
-                Intent.Share(texts, parentheses, Application.persistentDataPath + "/Img/" + PopupInit.Instance.path, 
+                Intent.Share(shareText, shareUrl, Application.persistentDataPath + "/Img/" + PopupInit.Instance.path, 
                     Server.GetBind("facebook_url"), "line://msg/image/" + Application.persistentDataPath + "/Img/" + PopupInit.Instance.path);
             }
         }

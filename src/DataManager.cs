@@ -414,8 +414,8 @@ public class DataManager : SMonoBehaviour<DataManager>
     {
         if (boost <= new decimal(0)) return string.Empty;
         int hour = (int)(boost / new decimal(3600));
-        int min = ((int)((boost - (decimal)hour * new decimal(3600)) / new decimal(60))) % 60;
-        int sec = ((int)((boost - (decimal)hour * new decimal(3600) + (decimal)min * new decimal(60)))) % 60;
+        int min = ((int)((boost - hour * new decimal(3600)) / new decimal(60))) % 60;
+        int sec = ((int)((boost - hour * new decimal(3600) + min * new decimal(60)))) % 60;
 
         return string.Empty + hour + ":" + min + ":" + sec;
     }
@@ -432,7 +432,7 @@ public class DataManager : SMonoBehaviour<DataManager>
             speedNow = decimal.Parse(this.TableProdAt(data.Key)[6]);
             speedMulti = data.Value;
 
-            speed += speedNow * speedMulti * (decimal)autoprodNum[data.Key];
+            speed += speedNow * speedMulti * autoprodNum[data.Key];
         }
     }
 
@@ -1035,7 +1035,7 @@ public class DataManager : SMonoBehaviour<DataManager>
             string addLine = string.Empty;
             //パースの必要文字列数が足りなかった時のつなぎ
             addLine = line.Replace('\\', "\n"[0]);
-            for (int i2 = needCellLength - lineCells.Length, c = 0; c < i2; c++)
+            for (int missing = needCellLength - lineCells.Length, c = 0; c < missing; c++)
             {
                 addLine += ',';
             }
@@ -1257,8 +1257,7 @@ public class DataManager : SMonoBehaviour<DataManager>
         int log = 0;
         string ret = string.Empty;
         decimal num = prod;
-        decimal nnow;
-        decimal a0, a1, a2, a3, a4;
+        decimal a0, a1, a2, a3;
         string t0 = string.Empty;
         string t1 = string.Empty;
         string t2 = string.Empty;

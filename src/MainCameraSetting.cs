@@ -17,14 +17,6 @@ public class MainCameraSetting : SMonoBehaviour<MainCameraSetting>
 		DontDestroyOnLoad (gameObject);
 		Camera cam = GetComponent<Camera> ();
 		cam.orthographicSize = Global.BaseScreenHeight / Global.PixelToUnits / 2f;
-		float baseRatio = Global.BaseScreenHeight / Global.BaseScreenWidth;
-		float nowRatio = (float)Screen.height / (float)Screen.width;
-		float tmp;
-		if (baseRatio > nowRatio) {
-			tmp = nowRatio / baseRatio;
-		} else {
-			tmp = baseRatio / nowRatio;
-		}
 		slideResist = Global.PixelToUnits * Global.PixelToUnits / 10f;
 		cam.depth = 0;
 		cam.backgroundColor = new Color (0f, 0f, 0f);

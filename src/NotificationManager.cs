@@ -7,7 +7,7 @@ public class NotificationManager : SMonoBehaviour<NotificationManager> {
 	private static AndroidJavaObject m_plugin;
 	private static GameObject m_instance;
 
-	public int[] h;
+	public int[] weaponNum;
 	public decimal _prod;
 	public decimal _sumprod;
 	public decimal _maxprod;
@@ -33,15 +33,13 @@ public class NotificationManager : SMonoBehaviour<NotificationManager> {
 			double _maxprod = (double)maxprod;
 			double _speed = (double)speed;
 			double _prod = (double)prod;
-			float _energy = energy;
-			float _damage = damage;
 			isSetBackParamater = false;
 
 			foreach(string bf_msg in message){
 				Debug.Log(bf_msg);
 			}
 
-			Debug.Log(string.Empty + _maxprod + ","+_speed + "," + _prod + "," + _energy + "," + _damage);
+			Debug.Log(string.Empty + _maxprod + ","+_speed + "," + _prod + "," + energy + "," + damage);
 
 			m_plugin.Call("startService",
 			              have,
@@ -49,8 +47,8 @@ public class NotificationManager : SMonoBehaviour<NotificationManager> {
 			              _maxprod, 
 			              _speed, 
 			              _prod, 
-			              _energy, 
-			              _damage,
+			              energy, 
+			              damage,
 			              isTwoParamater,
 			              enemyInfo,
 			              message);
@@ -67,22 +65,16 @@ public class NotificationManager : SMonoBehaviour<NotificationManager> {
 
 			string[] backIntMessage = splitMessage[1].Split("|"[0]);
 			for(int i = 0; i < backIntMessage.Length; i++){
-				h[i] = Int32.Parse(backIntMessage[i]);
+				weaponNum[i] = Int32.Parse(backIntMessage[i]);
 			}
 
-			double a1 = double.Parse(splitMessage[2]);
-			string a2 = a1.ToString ("N1");
-			_prod = decimal.Parse (a2);
+			_prod = decimal.Parse (double.Parse(splitMessage[2]).ToString ("N1"));
 
-			double a3 = double.Parse(splitMessage[3]);
-			string a4 = a3.ToString ("N1");
-			_sumprod = decimal.Parse (a4);
+			_sumprod = decimal.Parse (double.Parse(splitMessage[3]).ToString ("N1"));
 
-			double a5 = double.Parse(splitMessage[4]);
-			string a6 = a5.ToString ("N1");
-			_maxprod = decimal.Parse (a6);
+			_maxprod = decimal.Parse (double.Parse(splitMessage[4]).ToString ("N1"));
 
-			_energy = (float)float.Parse(splitMessage[5]);
+			_energy = float.Parse(splitMessage[5]);
 
 			log.Clear();
 			//log is after 5

@@ -28,8 +28,7 @@ public class ProdObject : MonoBehaviour{
 
         //ある程度の誤差を加えて進む。
         //距離での不可逆を防ぐために速度も加える。
-        float x = Random.Range(-10f, 490);
-        CS.x = x;
+        CS.x = Random.Range(-10f, 490);
 
         SCS = Stage.GetComponent<CommonSetting>();
         float r = Random.Range(-30f, 30);
@@ -55,7 +54,7 @@ public class ProdObject : MonoBehaviour{
     private void Move(){
         if(CS.y < stagePos.y + 100){
             timer += Time.deltaTime;
-            alpha = 1 - (float)3.5 * timer;
+            alpha = 1 - 3.5f * timer;
             SR.color = new Color(oldColor.r, oldColor.g, oldColor.b, alpha);
             if(SR.color.a <= 0){
                 Destroy(gameObject);

@@ -6,11 +6,7 @@ public class SkipButton : MonoBehaviour
 	private SoundManager SM;
 	
 	private bool isTransMain;
-	
-	
-	public SkipButton()
-	{
-	}
+
 
 	void Start()
 	{

@@ -31,16 +31,12 @@ public class StoryManager : SMonoBehaviour<StoryManager>
 	// 引数用
 	private int storyNum;
 	
-	private float dummy;
+	private float nextY;
 	
 	
 	private float topY = -100f;
 	private float bottomY = 1400f;
-	
-	
-	public StoryManager()
-	{
-	}
+
 
 	void Start()
 	{
@@ -136,8 +132,8 @@ public class StoryManager : SMonoBehaviour<StoryManager>
 	// ストーリーシーンのスクロールイベントを送る
 	public void OnSlide(float dy)
 	{
-		dummy = CS.y - dy;
-		if(dummy >= topY && dummy <= bottomY) {
+		nextY = CS.y - dy;
+		if(nextY >= topY && nextY <= bottomY) {
 			CS.y -= dy;
 		}
 	}

@@ -164,11 +164,11 @@ public class TouchProd : MonoBehaviour{
 				, newMaterial.transform.position.z
 			);
 			//最新のものを生成
-			int rand_2 = Random.Range(0, StatusObject.Instance.openProd);
-			newMaterial.name = "kobito" + rand_2;
+			int kind = Random.Range(0, StatusObject.Instance.openProd);
+			newMaterial.name = "kobito" + kind;
 			//Version 1.7以降はパスだけ変更する。
 			newMaterial.GetComponent<SpriteRenderer>().sprite = (Resources.Load<Sprite>(
-				"ProdScene/TouchProd/DataFile/kobito" + rand_2 + "_0"
+				"ProdScene/TouchProd/DataFile/kobito" + kind + "_0"
 			));
 
 			//生成
