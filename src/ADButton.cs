@@ -17,6 +17,6 @@ public class ADButton : MonoBehaviour{
 			return;
 		}
 
-		SoundManager.Instance.PlaySE(0);
+		SoundManager.Instance.PlaySE((int)SoundManager.TypeSE.TapPrivate);
 	}
 }

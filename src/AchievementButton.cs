@@ -75,7 +75,7 @@ public class AchievementButton : MonoBehaviour
         {
             StoryManager.Instance.ChangeStoryScene(int.Parse(DM.tableAchievement[key][4]));
             PopupInit.Instance.OnClose();
-            SM.PlaySE(1);
+            SM.PlaySE((int)SoundManager.TypeSE.BuyAutoProd);
         }
         else
         {
@@ -95,7 +95,7 @@ public class AchievementButton : MonoBehaviour
             {
                 string p = PopupInit.Instance.path.Replace(".png", "L.png");
                 Debug.Log(p);
-                Sprite spr = SylaRiaFramework.Util.GetSprite(p, new Vector2(0.5f, 0.5f));
+                Sprite spr = SylaRiaFramework.Util.GetSprite(p, SylaRiaFramework.Util.center);
                 if (spr != null)
                 {
                     Intent.Share(text, url, Application.persistentDataPath + "/Img/" + p, SylaRiaFramework.Server.GetBind("facebook_url"), "line://msg/image/" + Application.persistentDataPath + "/Img/" + p);
@@ -107,7 +107,7 @@ public class AchievementButton : MonoBehaviour
                 
             }
 
-            SM.PlaySE(1);
+            SM.PlaySE((int)SoundManager.TypeSE.BuyAutoProd);
         }
 
     }

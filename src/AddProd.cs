@@ -255,7 +255,7 @@ public class AddProd : MonoBehaviour {
             return;
         }
 
-        if (EM.isExplained[6] && !EM.isExplained[17])
+        if (EM.isExplained[6] && !EM.isExplained[(int)ExplainManager.State.ThirdEnd])
         {
             return;
         }
@@ -375,7 +375,7 @@ public class AddProd : MonoBehaviour {
             {
                 isFirstBuy = true;
                 Debug.Log("isFirstBuy");
-                EM.Explain(5);
+                EM.Explain((int)ExplainManager.State.ProdExplainEnd);
                 PopupInit.Instance.OnClose(false);  //説明を消す、ボタンで消すと不自然なため、演出優先
             }
         }

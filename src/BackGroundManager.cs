@@ -49,7 +49,7 @@ public class BackGroundManager : SMonoBehaviour<BackGroundManager>
             yield break;
         }
         //説明を見てない時はバックグラウンド処理しない
-        if (!ExplainManager.Instance.isExplained[17])
+        if (!ExplainManager.Instance.isExplained[(int)ExplainManager.State.PurchaseEnd])
         {
             // The same early exit applies until explanation 17 has been seen, so background credit
             // only starts after that point of the tutorial.

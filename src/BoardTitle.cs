@@ -57,7 +57,7 @@ public class ShareButton : MonoBehaviour
 		} else if(SMonoBehaviour<PopupInit>.Instance.shareType == "achievement") {
 			string LPath = SMonoBehaviour<PopupInit>.Instance.path.Replace(".png", "L.png");
 			Debug.Log(LPath);
-			Sprite sprite = SylaRiaFramework.Util.GetSprite(LPath, new Vector2(0.5f, 0.5f));
+			Sprite sprite = SylaRiaFramework.Util.GetSprite(LPath, SylaRiaFramework.Util.center);
 			if(sprite != null) {
 				Intent.Share(shareText, shareUrl, Application.persistentDataPath + "/Img/" + LPath, SylaRiaFramework.Server.GetBind("facebook_url"), "line://msg/image/" + Application.persistentDataPath + "/Img/" + LPath);
 			} else {
@@ -65,7 +65,7 @@ public class ShareButton : MonoBehaviour
 			}
 		}
 		
-		SM.PlaySE(1);
+		SM.PlaySE((int)SoundManager.TypeSE.BuyAutoProd);
 	}
 }
 

@@ -95,7 +95,7 @@ public class CaptureScreenShotButton : MonoBehaviour
         } else if (PopupInit.Instance.shareType == "achievement") {
             string LPath = PopupInit.Instance.path.Replace(".png", "L.png");
             Debug.Log(LPath);
-            Sprite newSprite = Util.GetSprite(LPath, new Vector2(0.5f, 0.5f));
+            Sprite newSprite = Util.GetSprite(LPath, Util.center);
             if (newSprite != null) {
                 Intent.Share(shareText, shareUrl, Application.persistentDataPath + "/Img/" + LPath, 
                     Server.GetBind("facebook_url"), "line://msg/image/" + Application.persistentDataPath + "/Img/" + LPath);
@@ -105,6 +105,6 @@ public class CaptureScreenShotButton : MonoBehaviour
                     Server.GetBind("facebook_url"), "line://msg/image/" + Application.persistentDataPath + "/Img/" + PopupInit.Instance.path);
             }
         }
-        SM.PlaySE(1);
+        SM.PlaySE((int)SoundManager.TypeSE.BuyAutoProd);
     }
 }

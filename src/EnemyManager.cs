@@ -42,7 +42,7 @@ public class EnemyManager : SMonoBehaviour<EnemyManager>
 
 		tableEnemy = DM.tableEnemy;
 
-		if (EM.isExplained [12]) {
+		if (EM.isExplained [(int)ExplainManager.State.MainEnd]) {
 			isFirstBreak = true;
 		}
 
@@ -103,7 +103,7 @@ public class EnemyManager : SMonoBehaviour<EnemyManager>
 		if (!EM.isExplained [6]) {
 			return;
 		}
-		if (!EM.isExplained [12]) {
+		if (!EM.isExplained [(int)ExplainManager.State.MainEnd]) {
 			ExplainFirstEnemyContact ();
 			return;
 		}

@@ -167,7 +167,7 @@ public class EnemyTemplate : MonoBehaviour{
 		EM.OnDisappear("倒した", damage, destroy, true);
 		if(!EM.isFirstBreak){
 			EM.isFirstBreak = true;
-			ExplainManager.Instance.Explain(12);
+			ExplainManager.Instance.Explain((int)ExplainManager.State.MainEnd);
 		}
 	}
 
@@ -189,7 +189,7 @@ public class EnemyTemplate : MonoBehaviour{
 			EM.OnDisappear("倒した", damage, destroy, true);
 			if(!EM.isFirstBreak){
 				EM.isFirstBreak = true;
-				ExplainManager.Instance.Explain(12);
+				ExplainManager.Instance.Explain((int)ExplainManager.State.MainEnd);
 			}
 			return true;
 		}

@@ -43,7 +43,7 @@ public class ExplainManager : SMonoBehaviour<ExplainManager>
 
 		isLoaded = true;
 
-		if (isExplained [0] || User.isMyDevice) {
+		if (isExplained [(int)State.First] || User.isMyDevice) {
 			for (int i = 0; i < isExplained.Length; i++) {
 				isExplained [i] = true;
 			}
@@ -57,7 +57,7 @@ public class ExplainManager : SMonoBehaviour<ExplainManager>
 
 	void StartTutrial ()
 	{
-		Explain (0);
+		Explain ((int)State.GameStart);
 	}
 
 	public void Explain (int expNum)

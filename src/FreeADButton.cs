@@ -61,6 +61,6 @@ public class FreeADButton : MonoBehaviour
     {
         AD_CARewardMedia.Instance.OpenWall();
         PopupInit.Instance.OnClose();
-        SM.PlaySE(1);
+        SM.PlaySE((int)SoundManager.TypeSE.BuyAutoProd);
     }
 }

@@ -180,10 +180,10 @@ public class ItemButton : MonoBehaviour
         if (!isUpdate)
             return;
 
-        if (!ExplainManager.Instance.isExplained[15])
+        if (!ExplainManager.Instance.isExplained[(int)ExplainManager.State.ThirdStart])
             return;
 
-        if (ExplainManager.Instance.isExplained[15] && !ExplainManager.Instance.isExplained[16] && key != "AutoProd0UP1")
+        if (ExplainManager.Instance.isExplained[(int)ExplainManager.State.ThirdStart] && !ExplainManager.Instance.isExplained[16] && key != "AutoProd0UP1")
             return;
 
         if (status == 3 || status == 4)
@@ -232,7 +232,7 @@ public class ItemButton : MonoBehaviour
                 }
                 break;
             case 3:
-                if(ExplainManager.Instance.isExplained[15] && !ExplainManager.Instance.isExplained[16])
+                if(ExplainManager.Instance.isExplained[(int)ExplainManager.State.ThirdStart] && !ExplainManager.Instance.isExplained[16])
                 {
                     ExplainManager.Instance.Explain(16);
                 }
@@ -383,10 +383,10 @@ public class ItemButton : MonoBehaviour
                 DM.autoprodSpeed[key.Substring(0, key.Length-3)] *= n;
                 DM.ResetSpeed();
 
-                if (ExplainManager.Instance.isExplained[16] && !ExplainManager.Instance.isExplained[17])
+                if (ExplainManager.Instance.isExplained[16] && !ExplainManager.Instance.isExplained[(int)ExplainManager.State.ThirdEnd])
                 {
                     PopupInit.Instance.OnClose();
-                    ExplainManager.Instance.Explain(17);
+                    ExplainManager.Instance.Explain((int)ExplainManager.State.ThirdEnd);
                 }
                 break;
             case 4:
@@ -414,7 +414,7 @@ public class ItemButton : MonoBehaviour
 
         LoadData();
 
-        SM.PlaySE(1);
+        SM.PlaySE((int)SoundManager.TypeSE.BuyAutoProd);
         transform.parent.transform.parent.GetComponent<TuneUpItem>().PutItemButton();
 
         if (type != 4) PopupInit.Instance.OnClose();

@@ -15,7 +15,7 @@ public class LinkFaceBookBoost : MonoBehaviour {
         } else if (PopupInit.Instance.shareType == "achievement") {
             string LPath = PopupInit.Instance.path.Replace(".png", "L.png");
             Debug.Log(LPath);
-            Sprite sprite = Util.GetSprite(LPath, new Vector2(0.5f, 0.5f));
+            Sprite sprite = Util.GetSprite(LPath, Util.center);
             if (sprite != null) {
                 Intent.OnPostToFacebook(shareText, shareUrl, Application.persistentDataPath + "/Img/" + LPath);
             } else {

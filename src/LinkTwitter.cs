@@ -15,7 +15,7 @@ public class LinkTwitter : MonoBehaviour {
         string shareUrl = Server.GetBind("share_url");
         Intent.Share(shareText, shareUrl, Application.persistentDataPath+"/title.png", Server.GetBind("facebook_url"), "line://msg/image/" + Application.persistentDataPath+"/title.png");
 
-        SoundManager.Instance.PlaySE(1);
+        SoundManager.Instance.PlaySE((int)SoundManager.TypeSE.BuyAutoProd);
     }
 
     void OnLongTouch()

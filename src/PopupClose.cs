@@ -11,13 +11,13 @@ public class PopupClose : MonoBehaviour
 
     void OnTouch()
     {
-        if (!EM.isExplained[5])
+        if (!EM.isExplained[(int)ExplainManager.State.ProdExplainEnd])
             return;
-        if (EM.isExplained[9] && !EM.isExplained[10])
+        if (EM.isExplained[9] && !EM.isExplained[(int)ExplainManager.State.SecondResult])
         {
             return;
         }
-        if (EM.isExplained[16] && !EM.isExplained[17])
+        if (EM.isExplained[16] && !EM.isExplained[(int)ExplainManager.State.ThirdEnd])
         {
             return;
         }

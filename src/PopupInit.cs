@@ -110,7 +110,7 @@ public class PopupInit : SMonoBehaviour<PopupInit>
                         popupChild.transform.localScale = new Vector3(1f, 1f, 1f);
                     }
                     string LPath =iconPath.Replace(".png", "L.png");
-                    Sprite newSprite = Util.GetSprite(LPath, new Vector2(0.5f, 0.5f));
+                    Sprite newSprite = Util.GetSprite(LPath, Util.center);
                     if (newSprite != null) {
                         popupChild.GetComponent<SpriteSetting>().SetSprite(LPath, true);
                     } else {

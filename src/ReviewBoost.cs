@@ -86,7 +86,7 @@ public class ReviewBoost : MonoBehaviour {
 
         User.chip += 20;
 
-        SM.PlaySE(1);
+        SM.PlaySE((int)SoundManager.TypeSE.BuyAutoProd);
 
         StartCoroutine(ServerManager.Instance.LocalToServer(true));
     }

@@ -69,7 +69,7 @@ public class ShareBoost : MonoBehaviour {
         } else if (PopupInit.Instance.shareType == "achievement") {
             string LPath = PopupInit.Instance.path.Replace(".png", "L.png");
             Debug.Log(LPath);
-            Sprite sprite = Util.GetSprite(LPath, new Vector2(0.5f, 0.5f));
+            Sprite sprite = Util.GetSprite(LPath, Util.center);
             if (sprite != null) {
                 Intent.Share(shareText, shareUrl, Application.persistentDataPath + "/Img/" + LPath, Server.GetBind("facebook_url"), "line://msg/image/" + Application.persistentDataPath + "/Img/" + LPath);
             } else {
@@ -77,7 +77,7 @@ public class ShareBoost : MonoBehaviour {
             }
         }
 
-        SM.PlaySE(1);
+        SM.PlaySE((int)SoundManager.TypeSE.BuyAutoProd);
     }
 
     void DelayPresent()
@@ -93,7 +93,7 @@ public class ShareBoost : MonoBehaviour {
         
         User.chip += 20;
 
-        SM.PlaySE(1);
+        SM.PlaySE((int)SoundManager.TypeSE.BuyAutoProd);
 
         StartCoroutine(ServerManager.Instance.LocalToServer(true));
     }

@@ -35,7 +35,7 @@ public class SkipButton : MonoBehaviour
 	{
 		Debug.Log("SkipButtonタッチしました");
 		
-		SMonoBehaviour<SoundManager>.Instance.PlaySE(0);
+		SMonoBehaviour<SoundManager>.Instance.PlaySE((int)SoundManager.TypeSE.TapPrivate);
 		
 		Application.LoadLevel("Main");
 		isTransMain = true;

@@ -86,7 +86,7 @@ public class SpriteSetting : SMonoBehaviour<SpriteSetting>
 		path = path.Replace ("/Icon.png", ".png");
 		Vector2 pivot;
 		if (isCenter) {
-			pivot = new Vector2 (0.5f, 0.5f);
+			pivot = Util.center;
 		} else {
 			pivot = Vector2.up;
 		}

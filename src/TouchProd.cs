@@ -145,7 +145,7 @@ public class TouchProd : MonoBehaviour{
 
 		//prodsceneのTouchProd以外でも正しく起動できるように
 		Prod(int.Parse(DM.TableItemAt(DM.TouchprodName)[9]));
-		SoundManager.Instance.PlaySE(0);
+		SoundManager.Instance.PlaySE((int)SoundManager.TypeSE.TapPrivate);
 	}
 
 	void OnAnimation(){

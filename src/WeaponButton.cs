@@ -74,7 +74,7 @@ public class WeaponButton : MonoBehaviour {
 
         isUpdate = true;
 
-        if(EM.isExplained[10] || EM.isExplained[11])
+        if(EM.isExplained[(int)ExplainManager.State.SecondResult] || EM.isExplained[(int)ExplainManager.State.SecondStart])
         {
             isFirstBuy = true;
         }
@@ -125,7 +125,7 @@ public class WeaponButton : MonoBehaviour {
         if (!isFirstBuy && key != "WeaponAA")
             return;
 
-        if (EM.isExplained[15] && !EM.isExplained[17])
+        if (EM.isExplained[(int)ExplainManager.State.ThirdStart] && !EM.isExplained[(int)ExplainManager.State.ThirdEnd])
             return;
 
         LoadData();
@@ -182,14 +182,14 @@ public class WeaponButton : MonoBehaviour {
 
         string[] mes = new string[4] { title, purchase, letter, "buy" };
 
-        SM.PlaySE(1);
+        SM.PlaySE((int)SoundManager.TypeSE.BuyAutoProd);
 
         PopupInit.Instance.OnPopupUpdate(mes, iconPath, gameObject, 0);
 
         if(key == "WeaponAA" && !isFirstBuy)
         {
             PopupInit.Instance.OnClose();
-            EM.Explain(10);
+            EM.Explain((int)ExplainManager.State.SecondResult);
             isFirstBuy = true;
         }
     }
