@@ -176,7 +176,7 @@ public static class Scenes
 		root.AddComponent<T>();
 	}
 
-	/// <summary>The tutorial's steps (DESIGN §7): D = dialog with its next step, P = pointer.</summary>
+	/// <summary>The tutorial's steps: D = dialog with its next step, P = pointer.</summary>
 	static void RegisterExplains()
 	{
 		int[,] steps = {

@@ -104,7 +104,7 @@ public class AddProd : MonoBehaviour {
 
         LoadData();
 
-		// 説明をもう見ているかどうかで、自動化・拡張ボタンを解放（SPH-5）
+		// 説明をもう見ているかどうかで、自動化・拡張ボタンを解放
 		if (EM.isExplained[4])
 			isFirstBuy = true;
     }
@@ -309,7 +309,6 @@ public class AddProd : MonoBehaviour {
         PopupInit.Instance.OnPopupUpdate(obj, path, gameObject, flag);
         SM.PlaySE((int)SoundManager.TypeSE.TapPrivate);
 
-        //SPH-5
         //最初のタッチのみ課金促進用のテキストを挟む
         if (!isFirstTouch)
         {
@@ -371,7 +370,7 @@ public class AddProd : MonoBehaviour {
             OnDecoration(autoprodNum);
 
             SM.PlaySE((int)SoundManager.TypeSE.BuyAutoProd);   //SEを鳴らす
-            if (!isFirstBuy)    //SPH-5（あたり音が意図せず2回鳴ってたのを修正した。もし要件変更があったらここを調整してください）
+            if (!isFirstBuy)    //あたり音が意図せず2回鳴ってたのを修正した。もし要件変更があったらここを調整してください
             {
                 isFirstBuy = true;
                 Debug.Log("isFirstBuy");

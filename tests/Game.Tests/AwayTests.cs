@@ -1,4 +1,4 @@
-// Job 12 (away time: pause, resume, quit and relaunch) and job 14 (two-parameter mode, the ending),
+// Away time (pause, resume, quit and relaunch) and two-parameter mode (energy, death, the ending),
 // with the rules beneath them. Time moves through the server's and the notification side's clocks.
 using System;
 using UnityEngine;

@@ -1,5 +1,5 @@
-// Jobs 9 (boost with chips), 10 (share for a reward, screenshot share) and 11 (review reward, offer wall,
-// interstitials), then the rules beneath them. Chips live on the server stand-in (Host.Server).
+// Boost with chips, share for a reward (and the screenshot share), review reward, offer wall and
+// interstitials, then the rules beneath them. Chips live on the server stand-in (Host.Server).
 using System;
 using System.IO;
 using System.Net.Http;

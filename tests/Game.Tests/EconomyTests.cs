@@ -1,4 +1,4 @@
-// Economy jobs (DESIGN §9, 2 to 6): tap, production over time, producers, shop items, weapons; then the
+// The economy: tap, production over time, producers, shop items, weapons; then the
 // rules beneath them: cost growth, producer unlocks, item unlocks and effects, weapon limit, short BONSAI力.
 using System;
 using System.IO;
@@ -37,7 +37,6 @@ public class EconomyTests
 		Host.Wait(0.5f);
 	}
 
-	// Job 2
 	[Fact]
 	public void TapAddsTheTapValueCountsItShowsPlusNAndSendsKobitosThatFade()
 	{
@@ -69,7 +68,6 @@ public class EconomyTests
 		Assert.Equal(DM.tableSomething["Explain2"][1], World.Dialog);
 	}
 
-	// Job 3
 	[Fact]
 	public void ProductionRunsAtTheSpeedTimesTheBoostWhileItLastsAndSendsKobitos()
 	{
@@ -102,7 +100,6 @@ public class EconomyTests
 		Assert.Equal(stage2, GameObject.Find("ProdScene/Stage/Stage").GetComponent<SpriteRenderer>().sprite != null);
 	}
 
-	// Job 4
 	[Fact]
 	public void BuyingAProducerSpendsRaisesTheCostAddsSpeedAndOpensTheNextOne()
 	{
@@ -158,7 +155,6 @@ public class EconomyTests
 		Assert.Equal(open ? 1 : 2, DM.autoprodStatus["AutoProd2"]);
 	}
 
-	// Job 5
 	[Fact]
 	public void ShopItemUnlockedByTapsIsMarkedBoughtAndMakesTapsStronger()
 	{
@@ -234,7 +230,6 @@ public class EconomyTests
 		Assert.Equal(type == 4 || type == 5 ? -1 : 0, DM.itemStatus[item]);
 	}
 
-	// Job 6
 	[Fact]
 	public void WeaponBuysSpendTheGrowingCostAndCount()
 	{

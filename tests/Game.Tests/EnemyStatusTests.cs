@@ -1,4 +1,4 @@
-// Jobs 7 (enemies) and 8 (status, achievements, story replay), then the rules beneath them.
+// Enemies, and status, achievements and story replay, then the rules beneath them.
 using UnityEngine;
 using Xunit;
 

@@ -1,6 +1,6 @@
-// Job 13 (the tutorial from an empty save; navigation between scenes, back key, scrolling) with the
-// rules beneath it (each tutorial gate, camera limits, story scrolling), and issue 3's rules (the save
-// round trip through DataManager, SceneCreator's tree building and caching).
+// The tutorial from an empty save and navigation between scenes (back key, scrolling), with the rules
+// beneath them (each tutorial gate, camera limits, story scrolling), the save round trip through
+// DataManager, and SceneCreator's tree building and caching.
 using System.IO;
 using System.Linq;
 using UnityEngine;
