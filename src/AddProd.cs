@@ -264,7 +264,7 @@ public class AddProd : MonoBehaviour {
 
         string isBuying = "false";
         int flag = 0;
-        string[] obj = new string[4];
+        string[] mes = new string[4];
 
         if (DM.autoprodStatus[key] <= 0 || autoprodStatus <= 0)
         {
@@ -272,12 +272,12 @@ public class AddProd : MonoBehaviour {
 
             isBuying = "buy";
             //x戦目
-            obj[0] = (title.Length >= ((-1 * DM.autoprodStatus[key]) + 1) && (-1 * DM.autoprodStatus[key]) + 1 > 0) ? title[-1 * DM.autoprodStatus[key]] : title[0];
-            obj[1] = "必要コスト:" + cost.ToString("N0") + "\n"
+            mes[0] = (title.Length >= ((-1 * DM.autoprodStatus[key]) + 1) && (-1 * DM.autoprodStatus[key]) + 1 > 0) ? title[-1 * DM.autoprodStatus[key]] : title[0];
+            mes[1] = "必要コスト:" + cost.ToString("N0") + "\n"
                    + "個数:" + autoprodNum.ToString("G") + "\n"
                    + explain;
-            obj[2] = string.Empty;
-            obj[3] = string.Empty + isBuying;
+            mes[2] = string.Empty;
+            mes[3] = string.Empty + isBuying;
 
             flag = 0;
         }
@@ -286,27 +286,27 @@ public class AddProd : MonoBehaviour {
             // Unlockable: the name stays hidden and the column 8 hint is shown, but buying is
             // allowed.
             isBuying = "buy";
-            obj[0] = "?????";
-            obj[1] = "必要コスト:" + cost.ToString("N0") + "\n"
+            mes[0] = "?????";
+            mes[1] = "必要コスト:" + cost.ToString("N0") + "\n"
                     + DM.TableProdAt(key)[8];
-            obj[2] = string.Empty;
-            obj[3] = string.Empty + isBuying;
+            mes[2] = string.Empty;
+            mes[3] = string.Empty + isBuying;
 
             flag = 1;
         }
         else if (autoprodStatus == 2)
         {
             // Locked: isBuying stays "false" and flag 2 is passed to the popup.
-            obj[0] = "?????";
-            obj[1] = "必要コスト:" + cost.ToString("N0") + "\n"
+            mes[0] = "?????";
+            mes[1] = "必要コスト:" + cost.ToString("N0") + "\n"
                    + DM.TableProdAt(key)[8];
-            obj[2] = string.Empty;
-            obj[3] = string.Empty + isBuying;
+            mes[2] = string.Empty;
+            mes[3] = string.Empty + isBuying;
 
             flag = 2;
         }
 
-        PopupInit.Instance.OnPopupUpdate(obj, path, gameObject, flag);
+        PopupInit.Instance.OnPopupUpdate(mes, path, gameObject, flag);
         SM.PlaySE((int)SoundManager.TypeSE.TapPrivate);
 
         //最初のタッチのみ課金促進用のテキストを挟む
@@ -358,15 +358,15 @@ public class AddProd : MonoBehaviour {
             SaveData();     //autoprodNum更新
             LoadData();     //画像を変化させたいので、再読込
 
-            string[] obj = new string[4];
-            obj[0] = (title.Length >= ((-1 * DM.autoprodStatus[key]) + 1) && ((-1 * DM.autoprodStatus[key]) + 1) > 0) ? title[-1 * DM.autoprodStatus[key]] : title[0];
-            obj[1] = "必要コスト:" + cost.ToString("N0") + "\n"
+            string[] mes = new string[4];
+            mes[0] = (title.Length >= ((-1 * DM.autoprodStatus[key]) + 1) && ((-1 * DM.autoprodStatus[key]) + 1) > 0) ? title[-1 * DM.autoprodStatus[key]] : title[0];
+            mes[1] = "必要コスト:" + cost.ToString("N0") + "\n"
                    + "個数:" + autoprodNum.ToString("G") + "\n"
                    + explain;
-            obj[2] = string.Empty;
-            obj[3] = "buy";
+            mes[2] = string.Empty;
+            mes[3] = "buy";
 
-            PopupInit.Instance.OnPopupUpdate(obj, path, gameObject, autoprodStatus);
+            PopupInit.Instance.OnPopupUpdate(mes, path, gameObject, autoprodStatus);
             OnDecoration(autoprodNum);
 
             SM.PlaySE((int)SoundManager.TypeSE.BuyAutoProd);   //SEを鳴らす

@@ -200,9 +200,9 @@ public class EnemyManager : SMonoBehaviour<EnemyManager>
 		if (DM.TableEnemyAt (str).Length <= 7) {
 			return 0;
 		}
-		float percent = float.Parse (DM.TableEnemyAt (str) [7].Split (' ') [0]) / 100 * energy / attackCnt;
-		DM.SetSubEnergy (percent, true);
-		return percent;
+		float damage = float.Parse (DM.TableEnemyAt (str) [7].Split (' ') [0]) / 100 * energy / attackCnt;
+		DM.SetSubEnergy (damage, true);
+		return damage;
 	}
 
 	public decimal OnDestroyed (string str, int attackCnt, decimal prod)
@@ -210,8 +210,8 @@ public class EnemyManager : SMonoBehaviour<EnemyManager>
 		if (DM.TableEnemyAt (str).Length <= 7) {
 			return 0;
 		}
-		decimal percent = decimal.Parse (DM.TableEnemyAt (str) [7].Split (' ') [1]) / 100m * prod / attackCnt;
-		DM.SetSubProd (percent, true);
-		return percent;
+		decimal destroy = decimal.Parse (DM.TableEnemyAt (str) [7].Split (' ') [1]) / 100m * prod / attackCnt;
+		DM.SetSubProd (destroy, true);
+		return destroy;
 	}
 }

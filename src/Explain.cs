@@ -2,7 +2,7 @@ using UnityEngine;
 
 public class Explain : MonoBehaviour
 {
-	DialogManager DM;
+	DialogManager dialog;
 	public int num;
 	public int nextNum;
 	public bool isDialog;
@@ -14,17 +14,17 @@ public class Explain : MonoBehaviour
 
 	void Start ()
 	{
-		DM = DialogManager.Instance;
+		dialog = DialogManager.Instance;
 		if (isDialog) {
 			string title = DataManager.Instance.tableSomething ["Explain" + num] [1];
 			string mes = DataManager.Instance.tableSomething ["Explain" + num] [2];
 			if (nextNum == 13 || nextNum == 6 || nextNum == 19) {
 				Debug.Log (nextNum);
-				DM.ShowSubmitDialog (title, mes, (b) => {
+				dialog.ShowSubmitDialog (title, mes, (b) => {
 					ExplainManager.Instance.Explain (nextNum);
 				});
 			} else {
-				DM.ShowSubmitDialog (title, mes, (b) => {
+				dialog.ShowSubmitDialog (title, mes, (b) => {
 				});
 			}
 			DataManager.Instance.SetAddProd (decimal.Parse (DataManager.Instance.tableSomething ["Explain" + num] [3]), false);

@@ -92,10 +92,10 @@ public class SpriteSetting : SMonoBehaviour<SpriteSetting>
 		}
         transform.gameObject.GetComponent<SpriteRenderer> ().sprite = Util.GetSprite (path, pivot);
 		if (isAddCollison) {
-			if (base.gameObject.GetComponent<BoxCollider2D> () != null) {
-				Destroy (base.gameObject.GetComponent<BoxCollider2D> ());
+			if (gameObject.GetComponent<BoxCollider2D> () != null) {
+				Destroy (gameObject.GetComponent<BoxCollider2D> ());
 			}
-			base.gameObject.AddComponent<BoxCollider2D> ();
+			gameObject.AddComponent<BoxCollider2D> ();
 		}
     }
 }
