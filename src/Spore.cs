@@ -4,7 +4,7 @@ using System.Collections;
 public class Spore : MonoBehaviour{
 	private GameObject followObject;
 	private CommonSetting CS;
-	private CommonSetting CS2;
+	private CommonSetting followCS;
 
 	void Start(){
 		CS = GetComponent<CommonSetting>();
@@ -13,16 +13,16 @@ public class Spore : MonoBehaviour{
 
 	public void SetFollow(GameObject follow){
 		followObject = follow;
-		CS2 = followObject.GetComponent<CommonSetting>();
+		followCS = followObject.GetComponent<CommonSetting>();
 	}
 
 	IEnumerator Move(){
 		while(true){
 			yield return null;
 			if(followObject){
-				CS.x += (CS2.x - CS.x)/20;
-				CS.y += (CS2.y - CS.y)/20;
-				CS.z = CS2.z;
+				CS.x += (followCS.x - CS.x)/20;
+				CS.y += (followCS.y - CS.y)/20;
+				CS.z = followCS.z;
 			}
 		}
 	}
