@@ -69,11 +69,7 @@ namespace UnityEngine
 			frame++;
 			Time.deltaTime = dt;
 			Time.time += dt;
-			var behaviours = new List<MonoBehaviour>();
-			foreach (GameObject go in Objects())
-				if (go.activeInHierarchy)
-					foreach (Component c in go.components)
-						if (c is MonoBehaviour mb && mb.enabled) behaviours.Add(mb);
+			List<MonoBehaviour> behaviours = FindAll<MonoBehaviour>().FindAll(mb => mb.enabled);
 			foreach (MonoBehaviour mb in behaviours)
 				if (!mb.started && !mb.destroyed) { mb.started = true; Call(mb, "Start", new object[0]); }
 			foreach (MonoBehaviour mb in behaviours)
